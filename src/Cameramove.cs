@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class Cameramove : MonoBehaviour {
+
+	// UnityEngine *****************************************************
+	private GameObject gobjPlayerCar;
+	private bool bActive = true; // ループ再生の場合はUpdateをfalseにする必要があるので
+
+
+	// Use this for initialization
+	void Start () {
+        gobjPlayerCar = GameObject.Find("CameraTransform").gameObject;
+
+		transform.position = new Vector3(gobjPlayerCar.transform.position.x,gobjPlayerCar.transform.position.y,gobjPlayerCar.transform.position.z);
+		transform.rotation = Quaternion.Euler(gobjPlayerCar.transform.eulerAngles.x,gobjPlayerCar.transform.eulerAngles.y,gobjPlayerCar.transform.eulerAngles.z);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+
+	public void CameraMoveUpdate() {
+		if ( bActive == true ) {
+			// Only the height is smoothed; at 60 fps t is about 0.083, and Lerp clamps t to 1 when
+			// a frame takes over 0.2 s.
+			Vector3 pos = Vector3.Lerp(gobjPlayerCar.transform.position, transform.position, 5.0f * Time.deltaTime);
+			// X and Z follow the anchor exactly so the car never leaves the view horizontally.
+			transform.position = new Vector3(gobjPlayerCar.transform.position.x,pos.y,gobjPlayerCar.transform.position.z);
+			transform.rotation = Quaternion.Lerp(transform.rotation,gobjPlayerCar.transform.rotation,5.0f * Time.deltaTime);
+		}
+	}
+
+	public void SetCameraMove(bool bFlag) {
+		bActive = bFlag;
+	}
+}
