@@ -150,7 +150,7 @@ public class ArrivalAnimationController : MonoBehaviour {
 
 				// 正常レース終了
 				if (arrival01FinishFlag && arrival02FinishFlag) {
-					gameManager.GetSeManager().PlaySe(GameManager.SE_TYPE.ARRIVAL);
+					gameManager.GetSeManager().PlaySe(GameSetting.SeName.ARRIVAL);
 
 					// 再生フラグを切りゲームマネージャへと制御を渡す
 					isAnimationPlaying = false;

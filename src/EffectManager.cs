@@ -6,6 +6,13 @@ using UnityEngine;
 /// </summary>
 public class EffectManager : MonoBehaviour
 {
+    // 衝突エフェクトの種類ID（GameManagerの登録順）
+    public class CRUSH_EFFECT_TYPE
+    {
+        public const int BOMS_00 = 3;   // 爆発
+        public const int CRUSH_00 = 4;  // 車からの砂塵
+    }
+
     // エフェクトの種類ID
     private List<int> listResouceID = new List<int>();
 

@@ -408,6 +408,10 @@ public class GameManager : MonoBehaviour {
 		{
 			// ダイアログが表示されてないとき
 			if( !gobjQuitDialog.activeSelf ) {
+				// ダイアログを表示してポーズ
+				gobjQuitDialog.SetActive( true );
+				Pause( true );
+				cmpQuitDialog.open( "ゲームを終了しますか？" );
 				Application.CancelQuit();
 			}
 			else

@@ -37,7 +37,7 @@ public class GoalArea : MonoBehaviour {
 			fNextSceneWait += Time.deltaTime;
 			if( fNextSceneWait > fNextWait ){
 				gameManager.GetSeManager().StopAllSe();
-				gameManager.SceneChange(GameManager.GameScene.RESULT);
+				gameManager.SceneChange(GameSetting.SceneName.RESULT);
 				bGoal = false;
 			}
 		}

@@ -13,6 +13,7 @@ public class LoadingScene : MonoBehaviour
     [SerializeField] public float fWaitLimit = (5.0f);  //タイトルの待機時間
 
     OperationScreenController cmpStartButton;         //操作説明画面管理
+    MovieStartButtonController cmpMovieButton;        //ムービー開始ボタン管理
     private GameObject gobjLodingIcon;                  //ローディングアイコン
 
     // Use this for initialization
@@ -21,6 +22,7 @@ public class LoadingScene : MonoBehaviour
         // GameManager and OperationBase must exist in the loaded scenes, or these lookups throw.
         gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();             //ゲーム管理
         cmpStartButton = GameObject.Find("OperationBase").gameObject.GetComponent<OperationScreenController>();
+        cmpMovieButton = GameObject.Find("MovieStartButton").GetComponent<MovieStartButtonController>();
         gobjLodingIcon = GameObject.Find("LoadingBase");            //ローディングアイコン
         // Tutorial voice starts as soon as this screen opens.
         gameManager.GetVoiceManager().VoiceReq(VoiceManager.VOICEREQ.TUTORIAL);
@@ -32,6 +34,10 @@ public class LoadingScene : MonoBehaviour
         if (cmpStartButton.getStartButtonPush())
         {
             NextScene();
+        }
+        if (cmpMovieButton.getStartButtonPush())
+        {
+            MovieScene();
         }
         // GetKey stays true every frame the key is held, so NextScene is reached repeatedly;
         // bSceneEnd makes the later calls do nothing.

@@ -26,7 +26,7 @@ public class WrongWayBlockWall : MonoBehaviour {
 			fSeWait += Time.deltaTime;
 			if (fSeWait > 1.0f) {
 				fSeWait = 0.0f;
-				gameManager.GetSeManager().PlaySe(GameManager.SE_TYPE.WRONG_WAY_WALL);
+				gameManager.GetSeManager().PlaySe(GameSetting.SeName.WRONG_WAY_WALL);
 			}
 		}
 	}

@@ -39,6 +39,7 @@ namespace GameSetting
     public const int DIALOG_BUTTON_PUSH = 5;        // ポーズダイアログボタン押下音
     public const int EXPLOSION_A = 6;               // 衝突爆発音
     public const int EXPLOSION_B = 7;               // 遠距離衝突爆発音
+    public const int WRONG_WAY_WALL = 2;            // 逆走防止壁音（壁ヒット音）
   }
 
   // Resources.Loadで指定するSEリソースのパスを定義
