@@ -103,10 +103,12 @@ public static class Program
                 else if (cmp is Renderer renderer && renderer.enabled) listPart.Add("model " + string.Join("/", renderer.sharedMaterials.Select(m => m.name)));
                 else if (cmp is Light light && light.enabled) listPart.Add("light " + light.color);
                 else if (cmp is Camera camera && camera.enabled) listPart.Add("camera");
+                else if (cmp is UnityEngine.Video.VideoPlayer video) listPart.Add("video frame " + video.frame + "/" + video.frameCount + (video.isPlaying ? " playing" : " paused"));
                 else if (cmp is AudioSource audio && audio.isPlaying)
                     listPart.Add("sound " + audio.clip.name + " volume " + F(audio.volume) + " pitch " + F(audio.pitch));
             }
-            if (listPart.Count > 0) Console.WriteLine(gobj.name + " at " + (gobj.transform is RectTransform ? gobj.transform.localPosition : gobj.transform.position) + ": " + string.Join(", ", listPart));
+            string strAt = gobj.transform is RectTransform ? " at " + gobj.transform.localPosition : " at " + gobj.transform.position + " turned " + gobj.transform.eulerAngles;
+            if (listPart.Count > 0) Console.WriteLine(gobj.name + strAt + ": " + string.Join(", ", listPart));
         }
         foreach (string strLabel in GUI.lastLabels) Console.WriteLine("gui: " + strLabel);
         Console.WriteLine("---");

@@ -344,7 +344,7 @@ public static class Scenes
     static void BuildCheckModel()
     {
         Add<ModelCheck>(Model("ModelCheck", null, "model").gameObject);
-        Add<TestRotate>(Obj("TestRotate", null, 10, 0, 0));
+        Add<TestRotate>(Model("TestRotate", null, "model").gameObject);
         Add<KeyInputController>(Obj("KeyInputController"), k => k.unitWidth = 0.1f);
         GameObject gobjUi = Ui("CheckCanvas", null);
         Meter(gobjUi);
@@ -352,13 +352,14 @@ public static class Scenes
         Add<MapController>(Ui("MapBase", gobjUi, "map", -800, 0));
         Ui("RoadMap", GameObject.Find("MapBase"), "road_map");
         LoadingIcon(gobjUi);
-        GameObject gobjCar = Obj("PlayerCar", null, 0, 1, 0);
+        GameObject gobjCar = Model("PlayerCar", null, "car").gameObject;
+        gobjCar.transform.position = new Vector3(0, 1, 0);
         Add<PlayerCar>(gobjCar);
         Obj("TrackBalance", gobjCar, 0, 0.5f, 0);
         Box(Obj("Ground", null, 0, -0.5f, 0), new Vector3(200, 1, 200)).gameObject.tag = "Ground";
         Obj("EnemyCar", null, 5, 0, 0);
         Add<iTweenPath>(Obj("MovingPathTest"), p => { p.pathName = "MovingPathTest"; p.nodes = new List<Vector3> { new Vector3(-20, 0, 0), new Vector3(-20, 0, 40), new Vector3(0, 0, 60) }; });
-        Add<TweenTest>(Obj("TweenTest", null, -20, 0, 0));
+        Add<TweenTest>(Model("TweenTest", null, "model").gameObject);
     }
 
     // ---- prefabs loaded through Resources ----

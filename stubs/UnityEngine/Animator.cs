@@ -70,6 +70,14 @@ namespace UnityEngine
                 normalizedTime += Time.unscaledDeltaTime / currentLength;
         }
 
+        // As in Unity, a deactivated animator loses its state and parameters.
+        internal override void OnDeactivated()
+        {
+            bools.Clear();
+            currentState = "";
+            normalizedTime = 0f;
+        }
+
         // A clone gets its own parameters and starts with no state, as a new animator would.
         internal override void OnCloned()
         {

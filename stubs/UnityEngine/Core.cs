@@ -98,7 +98,7 @@ namespace UnityEngine
             bool bWas = activeInHierarchy;
             bActiveSelf = value;
             if (!bWas && activeInHierarchy && !EngineHost.Building) EngineHost.Awaken(this);
-            else if (bWas && !activeInHierarchy) EngineHost.Notify(this, "OnDisable");
+            else if (bWas && !activeInHierarchy) EngineHost.Deactivate(this);
         }
 
         internal void Attach(Component cmp)
@@ -177,6 +177,8 @@ namespace UnityEngine
 
         // Called by the player loop once a frame for components of active objects (enabled ones, for behaviours).
         internal virtual void OnTick() { }
+        // Called when the component's object stops being active in the hierarchy.
+        internal virtual void OnDeactivated() { }
         // Called on a fresh copy made by Instantiate, after its fields were copied.
         internal virtual void OnCloned() { }
     }
@@ -612,10 +614,15 @@ namespace UnityEngine
             }
         }
 
-        internal static void Notify(GameObject gobj, string method)
+        // OnDisable for the behaviours of an object that leaves the hierarchy's active part, and its active children.
+        internal static void Deactivate(GameObject gobj)
         {
-            foreach (Component cmp in gobj.components.ToArray()) if (cmp is MonoBehaviour mb && mb.bAwoken) Call(mb, method, null);
-            foreach (Transform child in gobj.transform) if (child.gameObject.activeSelf) Notify(child.gameObject, method);
+            foreach (Component cmp in gobj.components.ToArray())
+            {
+                if (cmp is MonoBehaviour mb && mb.bAwoken) Call(mb, "OnDisable", null);
+                cmp.OnDeactivated();
+            }
+            foreach (Transform child in gobj.transform) if (child.gameObject.activeSelf) Deactivate(child.gameObject);
         }
 
         internal static void Destroy(Object obj, float t)
@@ -761,7 +768,9 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+#pragma warning disable SYSLIB0050
                     if ((field.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+#pragma warning restore SYSLIB0050
                     if (t.Assembly != asmEngine && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
                     field.SetValue(dst, CopyValue(field.GetValue(src), dictMap));
                 }
