@@ -355,7 +355,7 @@ public static class Scenes
         GameObject gobjCar = Model("PlayerCar", null, "car").gameObject;
         gobjCar.transform.position = new Vector3(0, 1, 0);
         Add<PlayerCar>(gobjCar);
-        Obj("TrackBalance", gobjCar, 0, 0.5f, 0);
+        Obj("TrackBalance", gobjCar);
         Box(Obj("Ground", null, 0, -0.5f, 0), new Vector3(200, 1, 200)).gameObject.tag = "Ground";
         Obj("EnemyCar", null, 5, 0, 0);
         Add<iTweenPath>(Obj("MovingPathTest"), p => { p.pathName = "MovingPathTest"; p.nodes = new List<Vector3> { new Vector3(-20, 0, 0), new Vector3(-20, 0, 40), new Vector3(0, 0, 60) }; });

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: audio clips and sources (no sound is produced).
-using System;
 using System.IO;
 using System.Text;
 
@@ -8,77 +7,38 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; private set; }   // seconds
-        public int samples { get; private set; }    // sample frames per channel
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
-
-        private AudioClip() { }
-
-        // A clip of the given size, as in Unity (used for placeholders).
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            if (frequency <= 0) throw new ArgumentException("frequency must be positive", nameof(frequency));
-            if (channels <= 0) throw new ArgumentException("channels must be positive", nameof(channels));
-            return new AudioClip
-            {
-                name = name,
-                samples = lengthSamples,
-                channels = channels,
-                frequency = frequency,
-                length = (float)lengthSamples / frequency,
-            };
-        }
 
         // Reads a PCM WAV file's "fmt " and "data" chunk headers; the samples themselves are not loaded.
         public static AudioClip FromWav(string file)
         {
-            using var stream = File.OpenRead(file);
-            using var reader = new BinaryReader(stream);
-            if (stream.Length < 12 || Tag(reader) != "RIFF") throw Bad(file, "no RIFF header");
-            reader.ReadUInt32();
-            if (Tag(reader) != "WAVE") throw Bad(file, "not a WAVE file");
-
-            int rate = 0, nChannels = 0, bits = 0;
-            long dataBytes = -1;
-            while (stream.Length - stream.Position >= 8 && (rate == 0 || dataBytes < 0))
+            using BinaryReader reader = new BinaryReader(File.OpenRead(file));
+            Stream stream = reader.BaseStream;
+            if (Tag(reader) != "RIFF" || reader.ReadUInt32() == 0 || Tag(reader) != "WAVE") throw Bad(file);
+            int nRate = 0, nFrameBytes = 0;
+            long nDataBytes = -1;
+            while (stream.Length - stream.Position >= 8 && (nRate == 0 || nDataBytes < 0))
             {
-                string id = Tag(reader);
-                long size = reader.ReadUInt32();
-                long next = stream.Position + size + (size & 1);   // chunks are padded to even sizes
-                if (id == "fmt ")
+                string strId = Tag(reader);
+                long nSize = reader.ReadUInt32();
+                long nNext = stream.Position + nSize + (nSize & 1);   // chunks are padded to even sizes
+                if (strId == "fmt ")
                 {
-                    if (size < 16) throw Bad(file, "short fmt chunk");
                     reader.ReadUInt16();                            // format tag
-                    nChannels = reader.ReadUInt16();
-                    rate = reader.ReadInt32();
-                    reader.ReadUInt32();                            // byte rate
-                    reader.ReadUInt16();                            // block align
-                    bits = reader.ReadUInt16();
+                    int nChannels = reader.ReadUInt16();
+                    nRate = reader.ReadInt32();
+                    reader.ReadBytes(6);                            // byte rate, block align
+                    nFrameBytes = nChannels * reader.ReadUInt16() / 8;
                 }
-                else if (id == "data")
-                {
-                    dataBytes = Math.Min(size, stream.Length - stream.Position);
-                }
-                stream.Position = Math.Min(next, stream.Length);
+                else if (strId == "data") nDataBytes = nSize;
+                stream.Position = nNext;
             }
-            if (rate <= 0 || nChannels <= 0 || bits <= 0) throw Bad(file, "no usable fmt chunk");
-            if (dataBytes < 0) throw Bad(file, "no data chunk");
-
-            int frameBytes = nChannels * bits / 8;
-            return new AudioClip
-            {
-                name = Path.GetFileNameWithoutExtension(file),
-                channels = nChannels,
-                frequency = rate,
-                samples = (int)(dataBytes / frameBytes),
-                length = (float)((double)dataBytes / ((double)rate * frameBytes)),
-            };
+            if (nRate <= 0 || nFrameBytes <= 0 || nDataBytes < 0) throw Bad(file);
+            return new AudioClip { name = Path.GetFileNameWithoutExtension(file), length = (float)((double)nDataBytes / nRate / nFrameBytes) };
         }
 
-        private static string Tag(BinaryReader reader) => Encoding.ASCII.GetString(reader.ReadBytes(4));
+        static string Tag(BinaryReader reader) { return Encoding.ASCII.GetString(reader.ReadBytes(4)); }
 
-        private static InvalidDataException Bad(string file, string why) =>
-            new InvalidDataException("Not a readable WAV file (" + why + "): " + file);
+        static InvalidDataException Bad(string file) { return new InvalidDataException("Not a readable WAV file: " + file); }
     }
 
     // Keeps time on Time.realtimeSinceStartup, so a playing source does not pause with timeScale.
@@ -89,42 +49,20 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool playOnAwake { get; set; } = true;
-        public bool mute { get; set; }
 
-        private bool bPlaying;           // between Play and Stop
-        private bool bPaused;
-        private float fStartRealtime;    // realtime when playing last (re)started
-        private float fStartOffset;      // clip position at that moment
-        private bool bAwakeDone;         // playOnAwake handled (or Play/Stop called first)
+        bool bPlaying;          // between Play and Stop
+        float fStartRealtime;   // realtime when playing started
+        bool bAwakeDone;        // playOnAwake handled (or Play/Stop called first)
 
-        private float Elapsed => bPaused ? fStartOffset : fStartOffset + (Time.realtimeSinceStartup - fStartRealtime);
-
-        public bool isPlaying =>
-            bPlaying && !bPaused && clip != null && (loop || Elapsed < clip.length);
-
-        // Position in the clip, in seconds.
-        public float time
+        public bool isPlaying
         {
-            get
-            {
-                if (!bPlaying || clip == null) return 0f;
-                float t = Elapsed;
-                if (loop) return clip.length > 0f ? t % clip.length : 0f;
-                return t < clip.length ? t : 0f;
-            }
-            set
-            {
-                fStartOffset = value;
-                fStartRealtime = Time.realtimeSinceStartup;
-            }
+            get { return bPlaying && clip != null && (loop || Time.realtimeSinceStartup - fStartRealtime < clip.length); }
         }
 
         public void Play()
         {
             bAwakeDone = true;
-            if (bPaused) { UnPause(); return; }
             bPlaying = clip != null;
-            fStartOffset = 0f;
             fStartRealtime = Time.realtimeSinceStartup;
         }
 
@@ -132,22 +70,6 @@ namespace UnityEngine
         {
             bAwakeDone = true;
             bPlaying = false;
-            bPaused = false;
-            fStartOffset = 0f;
-        }
-
-        public void Pause()
-        {
-            if (!bPlaying || bPaused) return;
-            fStartOffset = Elapsed;
-            bPaused = true;
-        }
-
-        public void UnPause()
-        {
-            if (!bPaused) return;
-            bPaused = false;
-            fStartRealtime = Time.realtimeSinceStartup;
         }
 
         // The first tick of an active source stands in for Awake: playOnAwake starts the clip.
@@ -162,8 +84,6 @@ namespace UnityEngine
         internal override void OnCloned()
         {
             bPlaying = false;
-            bPaused = false;
-            fStartOffset = 0f;
             bAwakeDone = false;
         }
     }

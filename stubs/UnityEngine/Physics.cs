@@ -53,16 +53,13 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
         public bool useGravity = true;
-        public bool isKinematic;
 
         // Forces go straight into velocity; the stand-in does not move bodies.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic) return;
             switch (mode)
             {
                 case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
@@ -86,7 +83,6 @@ namespace UnityEngine
         // Drag slows the body each frame; a nearly still body comes to rest.
         internal void ApplyDrag()
         {
-            if (isKinematic) return;
             velocity *= Math.Max(0f, 1f - drag * Time.fixedDeltaTime);
             if (velocity.magnitude < 0.01f) velocity = Vector3.zero;
         }
@@ -104,13 +100,10 @@ namespace UnityEngine
     {
         readonly Collider other;
         readonly ContactPoint[] points;
-        readonly Vector3 relative;
-
-        internal Collision(Collider other, ContactPoint[] points, Vector3 relativeVelocity)
+        internal Collision(Collider other, ContactPoint[] points)
         {
             this.other = other;
             this.points = points;
-            relative = relativeVelocity;
         }
 
         public Collider collider => other;
@@ -119,7 +112,6 @@ namespace UnityEngine
         public Transform transform => rigidbody != null ? rigidbody.transform : other.transform;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : other.gameObject;
         public ContactPoint[] contacts => points;
-        public Vector3 relativeVelocity => relative;
     }
 
     public struct RaycastHit
@@ -169,7 +161,7 @@ namespace UnityEngine
             Vector3 d = direction / len;
             foreach (Collider c in Colliders())
             {
-                if (c.isTrigger || c.gameObject.layer == 2) continue; // layer 2: Ignore Raycast
+                if (c.isTrigger) continue;
                 c.GetBox(out Vector3 min, out Vector3 max);
                 if (RayBox(origin, d, min, max, out float t, out Vector3 n) && t <= maxDistance)
                     hits.Add(new RaycastHit { collider = c, distance = t, point = origin + d * t, normal = n });
@@ -268,19 +260,6 @@ namespace UnityEngine
                 }
             }
 
-            // Ended overlaps; pairs whose colliders are gone or disabled are dropped silently.
-            foreach (KeyValuePair<Pair, bool> e in before)
-            {
-                Pair p = e.Key;
-                if (now.ContainsKey(p) || !Alive(p.a) || !Alive(p.b)) continue;
-                if (e.Value) SendBoth(p, "OnTriggerExit");
-                else
-                {
-                    Collision ca = MakeCollision(p.a, p.b), cb = MakeCollision(p.b, p.a);
-                    if (Alive(p.a) && Alive(p.b)) Send(p.a, "OnCollisionExit", ca);
-                    if (Alive(p.a) && Alive(p.b)) Send(p.b, "OnCollisionExit", cb);
-                }
-            }
         }
 
         // Each side gets the message with the other collider.
@@ -333,9 +312,7 @@ namespace UnityEngine
                 thisCollider = self,
                 otherCollider = other
             };
-            Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            Vector3 vs = rs != null ? rs.velocity : Vector3.zero, vo = ro != null ? ro.velocity : Vector3.zero;
-            return new Collision(other, new[] { cp }, vs - vo);
+            return new Collision(other, new[] { cp });
         }
 
         // Unordered pair of colliders, compared by reference.
