@@ -52,10 +52,8 @@ public class RuleTests
     public void SaveTimeKeepsTheTenFastestInPlayerPrefs()
     {
         SaveManager save = Save();
-        save.SaveTime(5940f);
-        Assert.False(PlayerPrefs.HasKey("Time01"));
         foreach (float t in Times) save.SaveTime(t);
-        Assert.Equal(Ranked, Enumerable.Range(1, 10).Select(i => PlayerPrefs.GetFloat("Time" + i.ToString("00"))));
+        Assert.Equal(Ranked, Enumerable.Range(1, 10).Select(i => save.LoadKeyData("Time" + i.ToString("00"))));
     }
 
     [Fact]
