@@ -326,7 +326,7 @@ public static class Scenes
         {
             Timer("TimerBaseR" + i, gobjUi, 300 - i * 100);
             Add<RankRegistController>(Label("RegistTimeR" + i, gobjUi, 300, 300 - i * 100).gameObject);
-            Add<RankStarController>(Ui("RankStar" + i, gobjUi, "star0", 600, 300 - i * 100), r => r.spStar = Arts("star", 4));
+            Add<RankStarController>(Ui("RankStar" + i, gobjUi, "star", 600, 300 - i * 100), r => r.spStar = Arts("star", 4));
         }
     }
 
