@@ -271,11 +271,11 @@ public static class Scenes
         Add<Rigidbody>(gobjDrum);
         Add<Cushiondrum>(gobjDrum);
 
-        Add<LightController>(Add<Light>(Obj("GoalLight", null, 0, 10, 500)).gameObject, l => { l.rangeMin = 5; l.rangeMax = 20; l.displayFrameMax = 2; });
+        Add<LightController>(Add<Light>(Obj("GoalLight", null, 0, 10, 660)).gameObject, l => { l.rangeMin = 5; l.rangeMax = 20; l.displayFrameMax = 2; });
         Add<Mountain>(Obj("Mountain"));
         Add<BillBoard>(Obj("BillBoard", null, 20, 5, 250));
 
-        GameObject gobjGoal = Obj("GoalArea", null, 0, 3, 500);
+        GameObject gobjGoal = Obj("GoalArea", null, 0, 3, 660);
         gobjGoal.tag = "Finish";
         Box(gobjGoal, new Vector3(28, 6, 4), true);
         Add<GoalArea>(gobjGoal);

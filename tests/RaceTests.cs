@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 6: the race (Scene/Ingame_Race04), a straight course along +z with the goal at z=500.
+// Job 6: the race (Scene/Ingame_Race04), a straight course along +z with the goal at z=660.
 public class RaceTests
 {
     const string Voice0 = "S002_SYS_0001", Voice1 = "S002_SYS_0002";
@@ -81,7 +81,7 @@ public class RaceTests
         for (int i = 0; i < 900 && arrival.alpha < 1; i++) EngineHost.Step();
         Assert.Equal(1f, arrival.alpha);
         float fTime = Game.Manager.GetResultTime();
-        Assert.InRange(fTime, 7f, 8f);
+        Assert.InRange(fTime, 10f, 11f);
         Assert.Equal(fTime, Game.Manager.GetSaveManager().GetRankingList()[0]);
         Assert.Equal(new[] { "OpCryingTrue", Voice1 }, Game.Sounds().OrderBy(s => s));
 
