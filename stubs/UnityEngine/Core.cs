@@ -12,14 +12,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
 
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
-
     [AttributeUsage(AttributeTargets.Method)]
-    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
-    {
-        public RuntimeInitializeOnLoadMethodAttribute() { }
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
-    }
+    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 
     public enum Space { World, Self }
 
@@ -70,7 +64,6 @@ namespace UnityEngine
         internal bool bKeep;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -216,10 +209,6 @@ namespace UnityEngine
             MethodInfo method = EngineHost.FindMethod(GetType(), methodName);
             return StartCoroutine((IEnumerator)method.Invoke(this, null));
         }
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in EngineHost.listCoroutines) if (co.owner == this) co.bDone = true;
-        }
     }
 
     public class Transform : Component, IEnumerable
@@ -255,7 +244,6 @@ namespace UnityEngine
         public Transform parent { get { return trParent; } set { SetParent(value, true); } }
         public Transform root { get { return trParent == null ? this : trParent.root; } }
         public int childCount { get { return listChildren.Count; } }
-        public Transform GetChild(int index) { return listChildren[index]; }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -283,13 +271,11 @@ namespace UnityEngine
             return new Vector3(Div(v3.x, v3LocalScale.x), Div(v3.y, v3LocalScale.y), Div(v3.z, v3LocalScale.z));
         }
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {
             position += relativeTo == Space.Self ? rotation * translation : translation;
         }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -304,7 +290,6 @@ namespace UnityEngine
             Vector3 v3Dir = worldPosition - position;
             if (v3Dir != Vector3.zero) rotation = Quaternion.LookRotation(v3Dir, Vector3.up);
         }
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         // Finds a child by name or "a/b" path, inactive children included.
         public Transform Find(string path)
@@ -741,7 +726,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> dictMap, List<(Component, Component)> listPairs)
         {
-            GameObject dst = new GameObject(src.name) { tag = src.tag, layer = src.layer, bActiveSelf = src.bActiveSelf };
+            GameObject dst = new GameObject(src.name) { tag = src.tag, bActiveSelf = src.bActiveSelf };
             if (src.transform is RectTransform) dst.AddComponent<RectTransform>();
             dst.transform.v3LocalPosition = src.transform.v3LocalPosition;
             dst.transform.qLocalRotation = src.transform.qLocalRotation;
