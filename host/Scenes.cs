@@ -184,7 +184,7 @@ public static class Scenes
         LoadingIcon(gobjUi);
     }
 
-    // ---- Scene/Ingame_Race04: a straight course along +z, the goal about ten seconds' drive away ----
+    // ---- Scene/Ingame_Race04: a straight course along +z, the goal about twelve seconds' drive away ----
     static void BuildRace()
     {
         Add<RaceScene>(Obj("RaceScene"));
