@@ -54,9 +54,9 @@ static class Game
 
     public static void Click(string name) { Get<UnityEngine.UI.Button>(name).onClick.Invoke(); }
 
+    // Every audio source of the active objects.
+    public static AudioSource[] Sources() { return EngineHost.Objects.SelectMany(g => g.GetComponents<AudioSource>()).ToArray(); }
+
     // The clips of the sounds playing now.
-    public static string[] Sounds()
-    {
-        return EngineHost.Objects.SelectMany(g => g.GetComponents<AudioSource>()).Where(a => a.isPlaying).Select(a => a.clip.name).ToArray();
-    }
+    public static string[] Sounds() { return Sources().Where(a => a.isPlaying).Select(a => a.clip.name).ToArray(); }
 }

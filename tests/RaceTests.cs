@@ -27,19 +27,17 @@ public class RaceTests
         return car;
     }
 
-    static AudioSource[] Sources() { return EngineHost.Objects.SelectMany(g => g.GetComponents<AudioSource>()).ToArray(); }
-
-    static AudioSource Playing(string strClip) { return Sources().First(a => a.isPlaying && a.clip.name == strClip); }
+    static AudioSource Playing(string strClip) { return Game.Sources().First(a => a.isPlaying && a.clip.name == strClip); }
 
     // The sounds started over the given seconds (or until the condition holds), each with its time.
     static List<(float t, string clip)> Played(float seconds, System.Func<bool> until = null)
     {
-        var seen = new HashSet<AudioSource>(Sources().Where(a => a.isPlaying));
+        var seen = new HashSet<AudioSource>(Game.Sources().Where(a => a.isPlaying));
         var list = new List<(float, string)>();
         for (int i = 0; i < (int)System.Math.Round(seconds * 60) && !(until?.Invoke() ?? false); i++)
         {
             EngineHost.Step();
-            foreach (AudioSource a in Sources().Where(a => a.isPlaying && seen.Add(a))) list.Add((Time.time, a.clip.name));
+            foreach (AudioSource a in Game.Sources().Where(a => a.isPlaying && seen.Add(a))) list.Add((Time.time, a.clip.name));
         }
         return list;
     }

@@ -157,7 +157,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void QuitDialogPausesTheRaceAndNoResumesItWithTheLyricsOnTime()
+    public void QuitDialogPausesTheRaceNoResumesItWithTheLyricsOnTimeAndYesQuits()
     {
         Game.Launch("/args");
         Game.GoTo(GameSetting.SceneName.INGAME);
@@ -186,19 +186,12 @@ public class ScreenTests
         // the pause counts as play time: the 4 s line shows right away, not 0.5 s of play later
         Assert.StartsWith("na na na", Game.Get<Text>("BgmLyricText").text);
         Assert.False(EngineHost.HasQuit);
-        Assert.Empty(EngineHost.Errors);
-    }
-
-    [Fact]
-    public void QuitDialogYesQuitsTheGame()
-    {
-        Game.Launch("/args");
-        Game.GoTo(GameSetting.SceneName.INGAME);
-        Game.Run(4f);
+        // the dialog opens again, and Yes quits
         RightClick();
         Game.Click("YesButton");
         Game.Run(1f);
         Assert.True(EngineHost.HasQuit);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -321,8 +321,12 @@ public class StartupTests
         Game.Launch("Scene/CheckModel");
         Game.Run(1 / 60f);
         Transform trNeedle = GameObject.Find("MeterNeedle").transform;
+        Press(KeyCode.D);
+        Assert.Equal(0f, trNeedle.eulerAngles.z, 1);  // stays at empty
         Press(KeyCode.U); Press(KeyCode.U); Press(KeyCode.D);
         Assert.Equal(360f - 24f, trNeedle.eulerAngles.z, 1);  // 0.1 of -240 degrees
+        for (int i = 0; i < 12; i++) Press(KeyCode.U);
+        Assert.Equal(120f, trNeedle.eulerAngles.z, 1);  // stays at full: -240 degrees
 
         Image imgSeconds = Game.Get<Image>("SecondsOnes");
         Press(KeyCode.T);
@@ -348,18 +352,6 @@ public class StartupTests
         Game.Run(0.5f);
         Assert.Equal(strStopped, imgLoading.sprite.name);
         Assert.Empty(EngineHost.Errors);
-    }
-
-    [Fact]
-    public void MeterStaysWithinEmptyAndFull()
-    {
-        Game.Launch("Scene/CheckModel");
-        Game.Run(1 / 60f);
-        Transform trNeedle = GameObject.Find("MeterNeedle").transform;
-        Press(KeyCode.D);
-        Assert.Equal(0f, trNeedle.eulerAngles.z, 1);
-        for (int i = 0; i < 12; i++) Press(KeyCode.U);
-        Assert.Equal(120f, trNeedle.eulerAngles.z, 1);  // full: -240 degrees
     }
 
     [Fact]
