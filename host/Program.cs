@@ -100,14 +100,17 @@ public static class Program
                         : graphic is Image image ? "sprite " + image.sprite?.name : "image " + (graphic as RawImage)?.texture?.name;
                     listPart.Add(strWhat + " colour " + graphic.color + " alpha " + Alpha(gobj).ToString("0.00", CultureInfo.InvariantCulture));
                 }
-                else if (cmp is Renderer renderer && renderer.enabled) listPart.Add("model " + string.Join("/", renderer.sharedMaterials.Select(m => m.name)));
+                else if (cmp is Renderer renderer && renderer.enabled) listPart.Add("model " + string.Join("/", renderer.sharedMaterials.Select(m => m.name
+                    + (m.GetColor("_EmissionColor") != default(Color) ? " emission " + m.GetColor("_EmissionColor") : ""))));
                 else if (cmp is Light light && light.enabled) listPart.Add("light " + light.color);
                 else if (cmp is Camera camera && camera.enabled) listPart.Add("camera");
+                else if (cmp is ParticleSystem particle && particle.isPlaying) listPart.Add("effect");
                 else if (cmp is UnityEngine.Video.VideoPlayer video) listPart.Add("video frame " + video.frame + "/" + video.frameCount + (video.isPlaying ? " playing" : " paused"));
                 else if (cmp is AudioSource audio && audio.isPlaying)
                     listPart.Add("sound " + audio.clip.name + " volume " + F(audio.volume) + " pitch " + F(audio.pitch));
             }
-            string strAt = gobj.transform is RectTransform ? " at " + gobj.transform.localPosition : " at " + gobj.transform.position + " turned " + gobj.transform.eulerAngles;
+            string strAt = gobj.transform is RectTransform ? " at " + gobj.transform.localPosition
+                + (gobj.transform.eulerAngles != Vector3.zero ? " turned " + gobj.transform.eulerAngles : "") : " at " + gobj.transform.position + " turned " + gobj.transform.eulerAngles;
             if (listPart.Count > 0) Console.WriteLine(gobj.name + strAt + ": " + string.Join(", ", listPart));
         }
         foreach (string strLabel in GUI.lastLabels) Console.WriteLine("gui: " + strLabel);

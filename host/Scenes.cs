@@ -190,13 +190,13 @@ public static class Scenes
         Add<RaceScene>(Obj("RaceScene"));
         BuildPlayerCar();
 
-        GameObject gobjCamera = Obj("CameraRoot", null, 0, 4, -10);
+        GameObject gobjCamera = Obj("CameraRoot");
         Add<Cameramove>(gobjCamera);
         Add<AutoCameraRotate>(gobjCamera);
         Add<CameraShake>(gobjCamera);
         foreach (string strCamera in new[] { "Main Camera", "Back Camera" })
         {
-            GameObject gobj = Obj(strCamera, gobjCamera);
+            GameObject gobj = Obj(strCamera, gobjCamera, 0, 4, -10);
             gobj.tag = "MainCamera";
             Add<Camera>(gobj);
         }
@@ -306,7 +306,7 @@ public static class Scenes
         Add<TireRotate>(Obj("tire_FL", gobjCar, -1.2f, 0.5f, 2));
         Add<TireRotate>(Obj("tire_FR", gobjCar, 1.2f, 0.5f, 2), t => t.bRightTire = true);
         Obj("RayPoint", gobjCar, 0, 2, 3);
-        Obj("CameraTransform", gobjCar, 0, 4, -10);
+        Obj("CameraTransform", gobjCar);
         foreach (bool bRight in new[] { false, true })
         {
             GameObject gobjSensor = Obj(bRight ? "WallSensorR" : "WallSensorL", gobjCar, bRight ? 1.8f : -1.8f, 1.5f, 0);
@@ -371,7 +371,7 @@ public static class Scenes
             Add<ParticleSystem>(gobj);
             Resources.Register(strPath, gobj);
         }
-        GameObject gobjTrail = Obj("TireTrail");
+        GameObject gobjTrail = Model("TireTrail", null, "tire_trail").gameObject;
         Add<CarTireTrail>(gobjTrail);
         Resources.Register("Effect/TireTrail", gobjTrail);
         GameObject gobjDetonator = Obj("Detonator-Base");
