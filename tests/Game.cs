@@ -20,7 +20,6 @@ static class Game
         string[] line = new[] { Environment.ProcessPath }.Concat(args).ToArray();
         typeof(Environment).GetField("s_commandLineArgs", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, line);
         EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
         Application.dataPath = Path.Combine(root, "Game", "Game_Data");
         Scenes.Register();
         EngineHost.RunInitializeMethods(typeof(GameManager).Assembly);

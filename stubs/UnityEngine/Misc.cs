@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: screen, player prefs kept in memory, and JSON through System.Text.Json.
+// Stand-in for the Unity engine: screen, player prefs kept in a file, and JSON through System.Text.Json.
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -29,20 +30,40 @@ namespace UnityEngine
         }
     }
 
-    // Values last for the run only; Save does nothing.
+    // Save writes the values to PlayerPrefs.json beside the game's folder (where save/ goes); they are read from there
+    // when the game's folder is first used.
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, float> values = new Dictionary<string, float>();
+        static Dictionary<string, float> values;
+        static string loadedPath;
 
-        public static void SetFloat(string key, float value) { values[key] = value; }
+        static Dictionary<string, float> Values
+        {
+            get
+            {
+                string path = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(Application.dataPath)), "PlayerPrefs.json");
+                if (path != loadedPath)
+                {
+                    loadedPath = path;
+                    values = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, float>>(File.ReadAllText(path)) : new Dictionary<string, float>();
+                }
+                return values;
+            }
+        }
+
+        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static float GetFloat(string key, float defaultValue)
         {
             float v;
-            return values.TryGetValue(key, out v) ? v : defaultValue;
+            return Values.TryGetValue(key, out v) ? v : defaultValue;
         }
 
-        public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
+        public static void DeleteAll() { Values.Clear(); }
+        public static void Save()
+        {
+            string json = JsonSerializer.Serialize(Values);
+            File.WriteAllText(loadedPath, json);
+        }
     }
 
     // Public fields, as Unity's JsonUtility writes them.
