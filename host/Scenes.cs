@@ -113,6 +113,16 @@ public static class Scenes
         return gobj;
     }
 
+    // A dialog box: a CanvasGroup, an animator with the open and close states named from strState, a message text.
+    static GameObject Dialog(string strName, GameObject gobjParent, string strState)
+    {
+        GameObject gobj = Ui(strName, gobjParent, "dialog");
+        Add<CanvasGroup>(gobj);
+        Anim(gobj, ("IsOpen", "Base Layer." + strState + "Open"), ("IsClose", "Base Layer." + strState + "Close"));
+        Label("WindowMsg", gobj, 0, 40);
+        return gobj;
+    }
+
     static AudioClip Clip(string strPath) { return Resources.Load(strPath) as AudioClip; }
 
     // ---- the manager object: lives in Scene/Start and is kept across scenes by GameManager ----
@@ -135,11 +145,8 @@ public static class Scenes
         Add<Image>(Ui("CinemaBlackUp", gobjCanvas, null, 0, 480), i => { i.color = Color.black; i.enabled = false; });
         Add<Image>(Ui("CinemaBlackDown", gobjCanvas, null, 0, -480), i => { i.color = Color.black; i.enabled = false; });
 
-        GameObject gobjDialog = Ui("QuitDialogboxYesNo", Ui("QuitDialog", gobjCanvas), "dialog");
-        Add<CanvasGroup>(gobjDialog);
-        Anim(gobjDialog, ("IsOpen", "Base Layer.dialogOpen"), ("IsClose", "Base Layer.dialogClose"));
+        GameObject gobjDialog = Dialog("QuitDialogboxYesNo", Ui("QuitDialog", gobjCanvas), "dialog");
         Add<DialogBoxYesNoController>(gobjDialog);
-        Label("WindowMsg", gobjDialog, 0, 40);
         ButtonUi("YesButton", gobjDialog, -100, -40);
         ButtonUi("NoButton", gobjDialog, 100, -40);
     }
@@ -378,6 +385,10 @@ public static class Scenes
         Add<ParticleSystem>(gobjDetonator);
         Add<SetDetnatorLayer>(gobjDetonator);
         Resources.Register("Detonator-Base", gobjDetonator);
+        GameObject gobjDialogOk = Dialog("DialogBoxOk", null, "dialogOk");
+        Add<DialogBoxOkController>(gobjDialogOk);
+        ButtonUi("OkButton", gobjDialogOk, 0, -40);
+        Resources.Register("Prefab/DialogBoxOk", gobjDialogOk);
         Resources.Register("Prefab/EnemyCar", EnemyCar("EnemyCar", false));
         Resources.Register("Prefab/EnemyCar_NoCollision", EnemyCar("EnemyCar_NoCollision", true));
     }

@@ -266,16 +266,10 @@ public class StartupTests
     {
         Game.Launch("/args");
         Game.Run(1 / 60f);
-        var gobj = new GameObject("DialogOk");
-        CanvasGroup group = gobj.AddComponent<CanvasGroup>();
-        var controller = new RuntimeAnimatorController();
-        controller.Map("IsOpen", "Base Layer.dialogOkOpen", 0.25f);
-        controller.Map("IsClose", "Base Layer.dialogOkClose", 0.25f);
-        gobj.AddComponent<Animator>().runtimeAnimatorController = controller;
-        Text txtMsg = new GameObject("WindowMsg").AddComponent<Text>();
-        txtMsg.transform.SetParent(gobj.transform);
-        new GameObject("OkButton").AddComponent<Button>().transform.SetParent(gobj.transform);
-        DialogBoxOkController dialog = gobj.AddComponent<DialogBoxOkController>();
+        var gobj = GameObject.Instantiate(Resources.Load("Prefab/DialogBoxOk")) as GameObject;
+        CanvasGroup group = gobj.GetComponent<CanvasGroup>();
+        Text txtMsg = gobj.transform.Find("WindowMsg").GetComponent<Text>();
+        DialogBoxOkController dialog = gobj.GetComponent<DialogBoxOkController>();
         Game.Run(1 / 60f);
         Assert.Equal(0f, group.alpha);
 
