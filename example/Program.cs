@@ -12,9 +12,7 @@ public static class Example
 {
     public static void Main(string[] args)
     {
-        Scenes.Register();
-        EngineHost.RunInitializeMethods(typeof(GameManager).Assembly);
-        EngineHost.LoadScene("Scene/Start");
+        Scenes.Start(new string[0]);
         Frames(1);
         if (EngineHost.HasQuit) { Console.WriteLine("quit"); return; }
 

@@ -24,9 +24,7 @@ public static class Program
         }) { IsBackground = true }.Start();
 
         EngineHost.SceneLoaded += strName => Console.WriteLine("scene: " + strName);
-        Scenes.Register();
-        EngineHost.RunInitializeMethods(typeof(GameManager).Assembly);
-        EngineHost.LoadScene(args.FirstOrDefault(a => a.StartsWith("Scene/")) ?? "Scene/Start");
+        Scenes.Start(args);
 
         Dictionary<KeyCode, int> dictRelease = new Dictionary<KeyCode, int>();
         int nFrame = 0, nWaitUntil = 0, nMouse = -1;

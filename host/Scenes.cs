@@ -11,8 +11,9 @@ public static class Scenes
 {
     static readonly string[] aStrPrefabEffect = { "Effect/BrakeSmoke", "Effect/WallHit", "Effect/WallSpark", "Effect/ETF_Explosion", "Effect/CrushSmoke" };
 
-    // Registers every scene builder and prefab with the engine stand-in.
-    public static void Register()
+    // Starts the game as the engine does: registers every scene builder and prefab with the engine stand-in, runs the
+    // game's initialize methods and loads the scene named in args ("Scene/<name>"), or Scene/Start.
+    public static void Start(string[] args)
     {
         EngineHost.RegisterScene("Scene/Start", BuildStart);
         EngineHost.RegisterScene("Scene/Loading", BuildLoading);
@@ -21,6 +22,8 @@ public static class Scenes
         EngineHost.RegisterScene("Scene/Movie", BuildMovie);
         EngineHost.RegisterScene("Scene/CheckModel", BuildCheckModel);
         EngineHost.Build(BuildPrefabs);
+        EngineHost.RunInitializeMethods(typeof(GameManager).Assembly);
+        EngineHost.LoadScene(args.FirstOrDefault(a => a.StartsWith("Scene/")) ?? "Scene/Start");
     }
 
     // ---- helpers ----

@@ -21,9 +21,7 @@ static class Game
         typeof(Environment).GetField("s_commandLineArgs", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, line);
         EngineHost.Reset();
         Application.dataPath = Path.Combine(root, "Game", "Game_Data");
-        Scenes.Register();
-        EngineHost.RunInitializeMethods(typeof(GameManager).Assembly);
-        EngineHost.LoadScene(args.FirstOrDefault(a => a.StartsWith("Scene/")) ?? "Scene/Start");
+        Scenes.Start(args);
         return root;
     }
 
