@@ -39,9 +39,9 @@ public class BgmManager : MonoBehaviour
 
     void Update()
     {
-        // Time, lyrics and the restart check advance only after a CSV loads successfully, so
-        // without lyric data the track is never restarted.
-        if (bNowPlaying && bLylicDataInitialized)
+        // Time, lyrics and the restart check advance while playing; without lyric data no line
+        // is shown, but the track still restarts.
+        if (bNowPlaying)
         {
             // GameManager に一時停止機能がオンの場合、経過時間に対して加算する分。
             float fTempPauseTimer = 0.0f;
@@ -66,7 +66,7 @@ public class BgmManager : MonoBehaviour
                 this.fCheckTime = 0.0f;
 
                 // 判定
-                if ((this.nPlayLine < this.listLyricWait.Count) && (this.listLyricWait[this.nPlayLine] < fPlayTime))
+                if (this.bLylicDataInitialized && (this.nPlayLine < this.listLyricWait.Count) && (this.listLyricWait[this.nPlayLine] < fPlayTime))
                 {
                     // UI上の歌詞と歌詞の影を指定
                     this.txtUILyric = GameObject.Find("BgmLyricText").GetComponent<Text>();
@@ -140,7 +140,7 @@ public class BgmManager : MonoBehaviour
             for (int listLylicStack = 0; listLylicStack < listLylic.Count; listLylicStack++)
             {
                 // 歌詞の表示タイミング
-                this.listLyricWait.Add(float.Parse(listLylic[listLylicStack][0]));
+                this.listLyricWait.Add(float.Parse(listLylic[listLylicStack][0], System.Globalization.CultureInfo.InvariantCulture));
                 // 歌詞
                 string strLyric = listLylic[listLylicStack][1];
                 // 改行記号を改行に変換

@@ -24,7 +24,7 @@ public class Cameramove : MonoBehaviour {
 		if ( bActive == true ) {
 			// Only the height is smoothed; at 60 fps t is about 0.083, and Lerp clamps t to 1 when
 			// a frame takes over 0.2 s.
-			Vector3 pos = Vector3.Lerp(gobjPlayerCar.transform.position, transform.position, 5.0f * Time.deltaTime);
+			Vector3 pos = Vector3.Lerp(transform.position, gobjPlayerCar.transform.position, 5.0f * Time.deltaTime);
 			// X and Z follow the anchor exactly so the car never leaves the view horizontally.
 			transform.position = new Vector3(gobjPlayerCar.transform.position.x,pos.y,gobjPlayerCar.transform.position.z);
 			transform.rotation = Quaternion.Lerp(transform.rotation,gobjPlayerCar.transform.rotation,5.0f * Time.deltaTime);

@@ -1033,8 +1033,7 @@ public class CarController : MonoBehaviour
 				float rand=Random.Range(0f, 100f);
 				if (rand < 15) {
 					colArg = 1f;//ほぼ電灯切れた
-				}
-				if (rand < 40) {
+				} else if (rand < 40) {
 					colArg = 0.8f;//ちょい暗い
 				} else {
 					colArg = 0.3f;//かなり暗い

@@ -144,12 +144,11 @@ public class CharaVoiceController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only sets the flag. scenarioNum and scenarioFrame keep their current values; only
-    /// ScenarioSet zeroes them.
+    /// Starts the scenario from its first line, through ScenarioSet.
     /// </summary>
     public void playScenario()
     {
-        scenarioFlag = true;
+        ScenarioSet();
     }
 
     //シナリオ動かす

@@ -41,7 +41,7 @@ public class DialogBoxYesNoController : MonoBehaviour
         cgDialogBox.alpha = 1f;
 
         //テキスト
-        strWindowMsg = GameObject.Find("WindowMsg").GetComponent<Text>();
+        strWindowMsg = transform.Find("WindowMsg").GetComponent<Text>();
 
         //イエスボタン取得
         yesButton = transform.Find("YesButton").GetComponent<Button>();

@@ -82,14 +82,14 @@ public class DisplayTimeController : MonoBehaviour
         //タイマーモードなら
         if (timerMode)
         {
-            // Digits come from the float's default string. For example, 75.5 gives "75.5", which
-            // splits into "75" and "5". This assumes ToString writes '.' as the decimal separator.
-            strTime = elapsedTime.ToString();
+            // Digits come from the float's invariant string. For example, 75.5 gives "75.5", which
+            // splits into "75" and "5".
+            strTime = elapsedTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {
             //小数点以下を含む秒数を文字列に変換
-            strTime = remainingTime.ToString();
+            strTime = remainingTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             //もし０ならミリ秒を作っておく
             if (strTime == "0")
@@ -203,10 +203,14 @@ public class DisplayTimeController : MonoBehaviour
     //タイマー手動変更
     public void setNowTime(float setTime)
     {
-        // Stops the timer and redraws at once. In countdown mode the redraw uses remainingTime,
-        // which only Update recomputes.
+        // Stops the timer and redraws at once. In countdown mode remainingTime is recomputed
+        // from the set time first.
         elapsedTime = setTime;
         isTimerWorking = false;
+        if (!timerMode)
+        {
+            remainingTime = Mathf.Max(startTimeSecond - elapsedTime, 0);
+        };
         displayTime();
     }
 

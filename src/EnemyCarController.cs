@@ -249,7 +249,7 @@ public class EnemyCarController : MonoBehaviour {
 			// 下方向は落下させておく
 			if(hit.distance > 1.0f){
                 // y軸にのみ適用されるので重力はそのままにして下に落とす
-				transform.Translate(-transform.up * Physics.gravity.magnitude * Time.fixedDeltaTime, Space.Self);
+				transform.Translate(-transform.up * Physics.gravity.magnitude * Time.deltaTime, Space.Self);
 
 				// 空中なので正面向く処理も追加
 				// 着地しにくい場合は数値を高くする

@@ -49,10 +49,9 @@ public class GameManager : MonoBehaviour {
 		char[] delimiter = new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
 		string[] pathArray = pathStr.Split( delimiter );
 		
-		// This drops the last two segments and rejoins with '/'. "C:/Game/Game_Data" gives "C:/",
-		// and "C:/Game/Game_Data/" gives "C:/Game/" because of the empty last segment. Fewer than
-		// three segments give an empty string.
-		for( int i = 0 ; i < pathArray.Length - 2 ; i++ )
+		// This drops the last segment and rejoins with '/'. "C:/Game/Game_Data" gives "C:/Game/".
+		// A single segment gives an empty string.
+		for( int i = 0 ; i < pathArray.Length - 1 ; i++ )
 			strResult += pathArray[i] + Path.AltDirectorySeparatorChar;
 
 		return strResult;
@@ -126,7 +125,7 @@ public class GameManager : MonoBehaviour {
 		{
 			// Start reads this flag so a duplicate never runs InitScene a second time.
 			bDuplicate = true;
-			Destroy( this );
+			Destroy( gameObject );
 		}
 		
 		// 参照用のポインタ取得

@@ -60,7 +60,7 @@ public class MovieScene : MonoBehaviour
             NextScene();
         }
         //ムービー終わり
-        else if (vpMovie.frame == (long)vpMovie.frameCount)
+        else if (vpMovie.frame == (long)vpMovie.frameCount - 1)
         {
             NextScene();
         }

@@ -21,10 +21,10 @@ public class PlayerCar : MonoBehaviour {
 			transform.Rotate(new Vector3(0.0f, 3.0f, 0.0f), Space.Self);
 		}else
 		if(Input.GetKey(KeyCode.UpArrow)){
-			transform.position = transform.position + (transform.forward * 30.0f) * Time.fixedDeltaTime ;
+			transform.position = transform.position + (transform.forward * 30.0f) * Time.deltaTime ;
 		}else
 		if(Input.GetKey(KeyCode.DownArrow)){
-			transform.position = transform.position - (transform.forward * 30.0f) * Time.fixedDeltaTime ;
+			transform.position = transform.position - (transform.forward * 30.0f) * Time.deltaTime ;
 		}
 		// 接地面を調べる
 		RaycastHit hit;
@@ -34,13 +34,13 @@ public class PlayerCar : MonoBehaviour {
 			Quaternion rotation = Quaternion.FromToRotation(transform.up, hit.normal);
 
 			// プレイヤーを回転させる
-			transform.rotation *= rotation;
+			transform.rotation = rotation * transform.rotation;
 
 				// 下方向は落下させておく
 				if(hit.distance > 0.05f){
-					// Beyond 0.05 units above the surface it is dropped by gravity times the fixed
-					// step each frame.
-					transform.position = transform.position + -transform.up * Physics.gravity.magnitude * Time.fixedDeltaTime;
+					// Beyond 0.05 units above the surface it is dropped by gravity times the frame
+					// time each frame.
+					transform.position = transform.position + -transform.up * Physics.gravity.magnitude * Time.deltaTime;
 				}
 		}
 	}

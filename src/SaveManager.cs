@@ -352,12 +352,13 @@ public class SaveManager : MonoBehaviour
         // The parts are not zero-padded. A minute of 7 becomes "7", not "07", so these strings do
         // not sort as text in time order.
         string strRetunDate = DAY_NOT_FOUND;
-        string nYear    = System.DateTime.Now.Year.ToString();
-        string nMonth   = System.DateTime.Now.Month.ToString();
-        string nDay     = System.DateTime.Now.Day.ToString();
-        string nHour    = System.DateTime.Now.Hour.ToString();
-        string nMinitle = System.DateTime.Now.Minute.ToString();
-        string nSecond  = System.DateTime.Now.Second.ToString();
+        System.DateTime dtNow = System.DateTime.Now;   // one instant for every part
+        string nYear    = dtNow.Year.ToString();
+        string nMonth   = dtNow.Month.ToString();
+        string nDay     = dtNow.Day.ToString();
+        string nHour    = dtNow.Hour.ToString();
+        string nMinitle = dtNow.Minute.ToString();
+        string nSecond  = dtNow.Second.ToString();
         strRetunDate = nYear + "/" + nMonth +"/" + nDay + " " + nHour + ":" + nMinitle + ":" + nSecond;
         return strRetunDate;
     }

@@ -169,6 +169,8 @@ public class SceneManager : MonoBehaviour
                 break;
 
             case SCENE_STEP.SET_SCENE: // シーンの情報をセット
+                // Waits until the new scene has been activated, so its own lights are set.
+                if (!async.isDone) { break; }
                 // ChangeStageWeather reads indices 2, 3 and 4, so a non-empty list needs at least
                 // five materials.
                 if (matSkyBox.Count > 0)

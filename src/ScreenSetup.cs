@@ -101,7 +101,7 @@ public class ScreenSetup {
 		//フルスクリーン
 		if (bFullScreenFlag) {
 			//フルスクリーンの解像度を使用する
-			Screen.SetResolution (Screen.currentResolution.width, Screen.currentResolution.height, false);
+			Screen.SetResolution (Screen.currentResolution.width, Screen.currentResolution.height, true);
 		} else {
 			//指定された解像度を使用する
 			Screen.SetResolution(nWidth, nHeight, false);

@@ -130,5 +130,6 @@ public class WebRequestManager : MonoBehaviour
                 Debug.Log("WebRequestManager:Response" + strResponseText );
 			}
         }
+		request.Dispose();
 	}
 }

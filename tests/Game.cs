@@ -14,7 +14,7 @@ static class Game
         return LaunchIn(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()), args);
     }
 
-    // Launches with the game's folder at root/Game, so the save goes to root/save (or where root/save.dat says).
+    // Launches with the game's folder at root/Game, so the save goes to root/Game/save (or where root/Game/save.dat says).
     public static string LaunchIn(string root, params string[] args)
     {
         string[] line = new[] { Environment.ProcessPath }.Concat(args).ToArray();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -209,21 +210,27 @@ public class RaceTests
     [Fact]
     public void TimerCountsMeterFollowsSpeedAndLyricsFollowTheBgm()
     {
-        CarController car = Race(false);
-        Text lyric = Game.Get<Text>("BgmLyricText");
-        Game.Run(0.4f);
-        Assert.Equal(0.6f, Playing("OpCryingTrue").volume, 3);
-        Assert.Equal("", lyric.text ?? "");
-        Game.Run(0.3f);
-        Assert.Equal("la la la", lyric.text);
-        Game.Run(4.8f);
-        Assert.Equal("00:02.5", Timer());
-        Assert.Equal(360 - 240 * car.GetMoveSpeed(), Find("MeterNeedle").eulerAngles.z, 2);
-        Assert.Equal("na na na" + System.Environment.NewLine + "on the road", lyric.text);
-        Game.Hold(KeyCode.Space, 2);
-        Assert.Equal(0f, car.GetMoveSpeed());
-        Assert.Equal(0f, Find("MeterNeedle").eulerAngles.z, 2);
-        Assert.Equal("00:04.5", Timer());
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");  // a comma for the decimal point
+        try
+        {
+            CarController car = Race(false);
+            Text lyric = Game.Get<Text>("BgmLyricText");
+            Game.Run(0.4f);
+            Assert.Equal(0.6f, Playing("OpCryingTrue").volume, 3);
+            Assert.Equal("", lyric.text ?? "");
+            Game.Run(0.3f);
+            Assert.Equal("la la la", lyric.text);
+            Game.Run(4.8f);
+            Assert.Equal("00:02.5", Timer());
+            Assert.Equal(360 - 240 * car.GetMoveSpeed(), Find("MeterNeedle").eulerAngles.z, 2);
+            Assert.Equal("na na na" + System.Environment.NewLine + "on the road", lyric.text);
+            Game.Hold(KeyCode.Space, 2);
+            Assert.Equal(0f, car.GetMoveSpeed());
+            Assert.Equal(0f, Find("MeterNeedle").eulerAngles.z, 2);
+            Assert.Equal("00:04.5", Timer());
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
@@ -244,6 +251,11 @@ public class RaceTests
         Transform enemy = Clones("EnemyCar").Single().transform;
         Assert.Equal(180f, enemy.eulerAngles.y, 1);
         Assert.InRange(enemy.position.z, 250f, 260f);
+        // lifted off the road, it falls at gravity times the frame time (and noses down a little)
+        enemy.position += new Vector3(0, 5, 0);
+        float y = enemy.position.y;
+        Game.Run(1 / 60f);
+        Assert.InRange(y - enemy.position.y, 9.81f / 60, 9.81f / 60 + 0.01f);
     }
 
     [Theory]

@@ -26,7 +26,7 @@ public class RuleTests
         SaveManager save = Game.Manager.GetSaveManager();
         Assert.Equal(Enumerable.Repeat(5940f, 10), save.GetRankingList());
         Assert.Equal(Enumerable.Repeat("-", 10), save.GetDayList());
-        string file = Path.Combine(root, "save", "TimeData.sav");
+        string file = Path.Combine(root, "Game", "save", "TimeData.sav");
         Assert.DoesNotContain("fRankTime", Encoding.ASCII.GetString(File.ReadAllBytes(file)));
         save.SetTime(42f);
         Game.LaunchIn(root, "/args");
@@ -63,12 +63,9 @@ public class RuleTests
         Assert.Equal(new[] { new[] { "a", "b" }, new[] { "\"x", "y\"", "z" } }, rows);
     }
 
-    [Theory]
-    [InlineData("C:/Game/Game_Data", "C:/")]
-    [InlineData("C:/Game/Game_Data/", "C:/Game/")]
-    [InlineData("C:/Game", "")]
-    public void ParentPathDropsTheLastTwoSegments(string path, string parent)
+    [Fact]
+    public void ParentPathOfTheDataPathIsTheGamesFolder()
     {
-        Assert.Equal(parent, new GameManager().GetParrentPath(path));
+        Assert.Equal("C:/Game/", new GameManager().GetParrentPath("C:/Game/Game_Data"));
     }
 }

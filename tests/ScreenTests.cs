@@ -213,7 +213,7 @@ public class ScreenTests
         Assert.False(EngineHost.HasQuit);
         Game.Run(1f);
         Assert.True(EngineHost.HasQuit);
-        Assert.Equal(180, video.frame);
+        Assert.Equal(179, video.frame);  // the last frame
         Assert.Empty(EngineHost.Errors);
     }
 

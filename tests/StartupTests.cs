@@ -87,11 +87,11 @@ public class StartupTests
         try
         {
             string strRoot = NewFolder();
-            File.WriteAllText(Path.Combine(strRoot, "save.dat"), strSaveDat);
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(strRoot, "Game")).FullName, "save.dat"), strSaveDat);
             Game.LaunchIn(strRoot, "/args");
             Game.Run(1 / 60f);
             Assert.Equal(bDocuments ? 1 : 0, Directory.GetFiles(strTempHome, "TimeData.sav", SearchOption.AllDirectories).Length);
-            Assert.Equal(!bDocuments, File.Exists(Path.Combine(strRoot, "save", "TimeData.sav")));
+            Assert.Equal(!bDocuments, File.Exists(Path.Combine(strRoot, "Game", "save", "TimeData.sav")));
             Assert.Empty(EngineHost.Errors);
         }
         finally { Environment.SetEnvironmentVariable("HOME", strHome); }
@@ -101,7 +101,7 @@ public class StartupTests
     public void CorruptRankingFileThrowsInTheManagersStartAndIsKept()
     {
         string strRoot = NewFolder();
-        string strFile = Path.Combine(Directory.CreateDirectory(Path.Combine(strRoot, "save")).FullName, "TimeData.sav");
+        string strFile = Path.Combine(Directory.CreateDirectory(Path.Combine(strRoot, "Game", "save")).FullName, "TimeData.sav");
         byte[] aJunk = new byte[37];
         new System.Random(1).NextBytes(aJunk);
         File.WriteAllBytes(strFile, aJunk);
@@ -175,6 +175,18 @@ public class StartupTests
         Game.Run(0.2f);
         Assert.Equal(0f, Game.Get<Image>("FadeBlack").color.a);
         Assert.False(Game.Manager.GetSceneManager().IsSceneLoding());
+    }
+
+    [Fact]
+    public void TitleLoadedAgainKeepsOneManagerAndGoesOn()
+    {
+        Game.Launch("/args");
+        Game.GoTo(SceneName.LOADING);
+        Game.GoTo(SceneName.START);
+        Assert.Single(GameObject.FindGameObjectsWithTag("GameManager"));
+        Game.Run(8f);
+        Assert.Equal("Scene/Loading", EngineHost.SceneName);
+        Assert.Empty(EngineHost.Errors);
     }
 
     // ---- Job 12: web request ----
@@ -304,8 +316,12 @@ public class StartupTests
         Assert.Equal(90f, trCar.eulerAngles.y, 1);  // three degrees a frame
         Assert.Equal(v3Settled, trCar.position);
         Game.Hold(KeyCode.UpArrow, 0.5f);
-        Assert.Equal(v3Settled.x + 18f, trCar.position.x, 1);  // 30 x 0.02 a frame along its forward
+        Assert.Equal(v3Settled.x + 15f, trCar.position.x, 1);  // 30 a second along its forward
         Assert.Equal(v3Settled.y, trCar.position.y, 3);
+        // tilted while turned, it stands up on the ground again in one frame
+        trCar.rotation = Quaternion.Euler(0, 90, 20);
+        Game.Run(1 / 60f);
+        Assert.Equal(0f, Vector3.Angle(Vector3.up, trCar.up), 1);
         Assert.Empty(EngineHost.Errors);
     }
 

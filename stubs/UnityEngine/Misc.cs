@@ -30,7 +30,7 @@ namespace UnityEngine
         }
     }
 
-    // Save writes the values to PlayerPrefs.json beside the game's folder (where save/ goes); they are read from there
+    // Save writes the values to PlayerPrefs.json in the game's folder (where save/ goes); they are read from there
     // when the game's folder is first used.
     public static class PlayerPrefs
     {
@@ -41,7 +41,7 @@ namespace UnityEngine
         {
             get
             {
-                string path = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(Application.dataPath)), "PlayerPrefs.json");
+                string path = Path.Combine(Path.GetDirectoryName(Application.dataPath), "PlayerPrefs.json");
                 if (path != loadedPath)
                 {
                     loadedPath = path;

@@ -3,6 +3,7 @@ namespace UnityEngine.Video
 {
     public class VideoPlayer : Behaviour
     {
+        // The index of the frame shown: 0 to frameCount - 1.
         public long frame { get; set; }
         // Set by the host: a stand-in has no clip file to read the count from.
         public ulong frameCount { get; set; }
@@ -16,8 +17,8 @@ namespace UnityEngine.Video
         public void Play()
         {
             bAwakeDone = true;
-            if (frame >= (long)frameCount) frame = 0;
-            bPlaying = frame < (long)frameCount;
+            if (frame >= (long)frameCount - 1) frame = 0;
+            bPlaying = frame < (long)frameCount - 1;
         }
 
         public void Pause()
@@ -33,7 +34,7 @@ namespace UnityEngine.Video
             frame = 0;
         }
 
-        // One video frame per engine frame; stops with frame == frameCount.
+        // One video frame per engine frame; stops on the last frame, frameCount - 1.
         internal override void OnTick()
         {
             if (!bAwakeDone)
@@ -43,9 +44,9 @@ namespace UnityEngine.Video
             }
             if (!bPlaying) return;
             frame++;
-            if (frame >= (long)frameCount)
+            if (frame >= (long)frameCount - 1)
             {
-                frame = (long)frameCount;
+                frame = (long)frameCount - 1;
                 bPlaying = false;
             }
         }
