@@ -11,7 +11,7 @@ public class BgmManager : MonoBehaviour
 {
     private AudioSource audioSource;
     private bool bNowPlaying;
-    private bool bLylicDataInitialized;
+    private bool bLyricDataInitialized;
     private List<string> listLyricText = new List<string>();
     private List<float> listLyricWait = new List<float>();
     private float fVolume = 1.0f;
@@ -66,7 +66,7 @@ public class BgmManager : MonoBehaviour
                 this.fCheckTime = 0.0f;
 
                 // 判定
-                if (this.bLylicDataInitialized && (this.nPlayLine < this.listLyricWait.Count) && (this.listLyricWait[this.nPlayLine] < fPlayTime))
+                if (this.bLyricDataInitialized && (this.nPlayLine < this.listLyricWait.Count) && (this.listLyricWait[this.nPlayLine] < fPlayTime))
                 {
                     // UI上の歌詞と歌詞の影を指定
                     this.txtUILyric = GameObject.Find("BgmLyricText").GetComponent<Text>();
@@ -99,7 +99,7 @@ public class BgmManager : MonoBehaviour
     public void Initialize()
     {
         bNowPlaying = false;
-        this.bLylicDataInitialized = false;
+        this.bLyricDataInitialized = false;
         this.fPlayTime = 0.0f;
         this.nPlayLine = 0;
         this.fCheckTime = 0.0f;
@@ -117,11 +117,11 @@ public class BgmManager : MonoBehaviour
     }
 
     // CSVファイルから歌詞データを読み込む
-    public void SetLylicAndBgmData(string file_path, string bgm_path)
+    public void SetLyricAndBgmData(string file_path, string bgm_path)
     {
-        List<string[]> listLylic = new List<string[]>();
+        List<string[]> listLyric = new List<string[]>();
         // CSV 読み込み
-        listLylic = CsvFileReader.CsvReader.ReadFile(file_path);
+        listLyric = CsvFileReader.CsvReader.ReadFile(file_path);
         // 音楽パス
         this.strBgmPath = bgm_path;
 
@@ -130,19 +130,19 @@ public class BgmManager : MonoBehaviour
         this.listLyricText.Clear();
 
         // 読み込みに失敗していればそのまま、成功していれば歌詞表示の列に代入
-        if (listLylic == null)
+        if (listLyric == null)
         {
             // CSV 読み込み失敗時ここで止める。歌詞は表示されないのでオッケー。
         }
         else
         {
             // CSVファイルの各行を歌詞リストに代入
-            for (int listLylicStack = 0; listLylicStack < listLylic.Count; listLylicStack++)
+            for (int listLyricStack = 0; listLyricStack < listLyric.Count; listLyricStack++)
             {
                 // 歌詞の表示タイミング
-                this.listLyricWait.Add(float.Parse(listLylic[listLylicStack][0], System.Globalization.CultureInfo.InvariantCulture));
+                this.listLyricWait.Add(float.Parse(listLyric[listLyricStack][0], System.Globalization.CultureInfo.InvariantCulture));
                 // 歌詞
-                string strLyric = listLylic[listLylicStack][1];
+                string strLyric = listLyric[listLyricStack][1];
                 // 改行記号を改行に変換
                 strLyric = strLyric.Replace("\\n", System.Environment.NewLine);
 
@@ -151,7 +151,7 @@ public class BgmManager : MonoBehaviour
             }
 
             // 初期化が済んだのでおｋ
-            this.bLylicDataInitialized = true;
+            this.bLyricDataInitialized = true;
         }
     }
 
@@ -165,7 +165,7 @@ public class BgmManager : MonoBehaviour
         InitParam();
 
         // 歌詞データを設定
-        SetLylicAndBgmData(file_path, bgm_path);
+        SetLyricAndBgmData(file_path, bgm_path);
 
         // 曲ながして
         PlayBgm();

@@ -24,7 +24,7 @@ public class CarController : MonoBehaviour
 	float fMoveHandleAngle;//ハンドル角度計算用
 	float fContainerAngle;//コンテナ角度計算用
 	float fDriftDeceleration=0.5f;//ドリフト減速力係数
-	float fMoveBreak=0.7f;//摩擦
+	float fMoveBrake=0.7f;//摩擦
 	float fHandleMove=0.75f;//ハンドル切れ（移動速度に対する補正値）
 	float hPac=1f;//パクリパクリ
 	float parMoveHandleAngleLimit=13f;//タイヤの角度制限値
@@ -48,8 +48,8 @@ public class CarController : MonoBehaviour
 	float fTireSmokeInterval;//タイヤスモーク出現間隔
 
 	RawImage cmpUiMiniMap;//ミニマップ
-	MeterController uiMeterControll;//スピードメーター
-	DisplayTimeController uiTimeControll;//タイマーカウンター
+	MeterController uiMeterControl;//スピードメーター
+	DisplayTimeController uiTimeControl;//タイマーカウンター
 
 	GameObject gobjCameraRoot;//カメラホルダー
 	GameObject gobjMainCamera;//カメラ
@@ -78,7 +78,7 @@ public class CarController : MonoBehaviour
 	int nBgmID;//再生BGM
 
 	float fTotalTime;//トータルタイム
-	bool bBreakMark;//ブレーキマーク残す
+	bool bBrakeMark;//ブレーキマーク残す
 	Vector3 keepPos;//安全な位置
 	Vector3 keepRot;//安全な角度
 	float keepTimer;//姿勢復元タイマー
@@ -147,8 +147,8 @@ public class CarController : MonoBehaviour
 		}
 
 		//タイマーとスピードメーター取得
-		uiMeterControll = gobjSpeedMeter.GetComponent<MeterController>();
-		uiTimeControll = gobjTimeCounter.GetComponent<DisplayTimeController>();
+		uiMeterControl = gobjSpeedMeter.GetComponent<MeterController>();
+		uiTimeControl = gobjTimeCounter.GetComponent<DisplayTimeController>();
 
 		//SE再生
 		gameManager.GetSeManager().PlaySe(0);
@@ -193,7 +193,7 @@ public class CarController : MonoBehaviour
 		//制限時間稼働
 		SetTimerUI(true);
 
-		bBreakMark = false;//ブレーキマーク一旦リセット
+		bBrakeMark = false;//ブレーキマーク一旦リセット
 
 		//車体の安定
 		if(fMoveSpeed>0){
@@ -333,7 +333,7 @@ public class CarController : MonoBehaviour
 
 		//ブレーキ方向ボタンが押されたら
 		if(WinInput.GetKey(KeyCode.Space) || WinInput.GetKey(KeyCode.S) || WinInput.GetKey(KeyCode.DownArrow)){
-			fMoveSpeed-=Time.deltaTime*fMoveBreak;
+			fMoveSpeed-=Time.deltaTime*fMoveBrake;
 
 			// ブレーキライトをオン
 			BrakeLightSwitch (true);
@@ -379,11 +379,11 @@ public class CarController : MonoBehaviour
 				if(fTireSmokeInterval<0){
 					fTireSmokeInterval=0.1f;
 					//エフェクト左
-					GenarateEffect(gobjWheelLeft);
+					GenerateEffect(gobjWheelLeft);
 					//エフェクト右
-					GenarateEffect(gobjWheelRight);
+					GenerateEffect(gobjWheelRight);
 				}
-				bBreakMark = true;// ブレーキマーク残す
+				bBrakeMark = true;// ブレーキマーク残す
 			}
 		} else {
 			// ブレーキライトをオフ
@@ -391,11 +391,11 @@ public class CarController : MonoBehaviour
 		}
 
 		//スピードメーター針
-		if(uiMeterControll!=null){
+		if(uiMeterControl!=null){
 			if (fMoveSpeed > 0) {
-				uiMeterControll.setNeedle (fMoveSpeed);
+				uiMeterControl.setNeedle (fMoveSpeed);
 			} else {
-				uiMeterControll.setNeedle (0f);
+				uiMeterControl.setNeedle (0f);
 			}
 		}
 
@@ -417,14 +417,14 @@ public class CarController : MonoBehaviour
 				if(fTireSmokeInterval<0){
 					fTireSmokeInterval=0.1f;
 					//エフェクト左
-					GenarateEffect(gobjWheelLeft);
+					GenerateEffect(gobjWheelLeft);
 					//エフェクト右
-					GenarateEffect(gobjWheelRight);
+					GenerateEffect(gobjWheelRight);
 				}
 
 				fMoveSpeed-=Time.deltaTime*fDriftDeceleration;
 
-				bBreakMark = true;// ブレーキマーク残す
+				bBrakeMark = true;// ブレーキマーク残す
 			}
 		}else if(WinInput.GetKey(KeyCode.A) || WinInput.GetKey(KeyCode.LeftArrow)){
 			// ハンドルを左へ切る
@@ -440,14 +440,14 @@ public class CarController : MonoBehaviour
 				if(fTireSmokeInterval<0){
 					fTireSmokeInterval=0.1f;
 					//エフェクト左
-					GenarateEffect(gobjWheelLeft);
+					GenerateEffect(gobjWheelLeft);
 					//エフェクト右
-					GenarateEffect(gobjWheelRight);
+					GenerateEffect(gobjWheelRight);
 				}
 
 				fMoveSpeed-=Time.deltaTime*fDriftDeceleration;
 
-				bBreakMark = true;// ブレーキマーク残す
+				bBrakeMark = true;// ブレーキマーク残す
 			}
 		}else{
 			// タイヤを元に戻す
@@ -508,7 +508,7 @@ public class CarController : MonoBehaviour
 		
 		// AttachBrakeMark reuses an existing mark. DetachBrakeMark unparents it, so the finished
 		// trail stays on the ground and the next skid starts a new one.
-		if(bBreakMark==true){
+		if(bBrakeMark==true){
 			// ブレーキマーク作成 
 			gobjTrailTireL = AttachBrakeMark(gobjWheelLeft, gobjTrailTireL);
 			gobjTrailTireR = AttachBrakeMark(gobjWheelRight, gobjTrailTireR);
@@ -621,14 +621,14 @@ public class CarController : MonoBehaviour
 				if (fTireSmokeInterval < 0) {
 					fTireSmokeInterval = 0.1f;
 					//エフェクト左
-					GenarateEffect (gobjWheelLeft);
+					GenerateEffect (gobjWheelLeft);
 					//エフェクト右
-					GenarateEffect (gobjWheelRight);
+					GenerateEffect (gobjWheelRight);
 				}
 
 				fMoveSpeed -= Time.deltaTime * fDriftDeceleration;
 
-				bBreakMark = true; // ブレーキマーク残す
+				bBrakeMark = true; // ブレーキマーク残す
 			}
 		}
 		else
@@ -874,7 +874,7 @@ public class CarController : MonoBehaviour
 	//---------------------------------------------
 
 	//タイヤの煙出現
-	void GenarateEffect(GameObject gobjTarget)
+	void GenerateEffect(GameObject gobjTarget)
 	{
 		gameManager.GetEffectManager().GenerateEffect (0, gobjTarget.transform.position, false, null);
 	}
@@ -1098,8 +1098,8 @@ public class CarController : MonoBehaviour
 	//---------------------------------------------
 	void SetTimerUI(bool bFlag)
 	{
-		if (uiTimeControll != null) {
-			uiTimeControll.setTimerWorking (bFlag);
+		if (uiTimeControl != null) {
+			uiTimeControl.setTimerWorking (bFlag);
 		}
 	}
 

@@ -75,7 +75,7 @@ public class CharaVoiceController : MonoBehaviour
         {
             // The IsFrameIn, IsFadeIn and IsFadeOut bools work as one-shot triggers. Each is
             // cleared once its state has been entered, so the transition does not fire again.
-            stateInfoChara = animatorChara.GetCurrentAnimatorStateInfo(0);	//Bace Layerの現在の情報を取得
+            stateInfoChara = animatorChara.GetCurrentAnimatorStateInfo(0);	//Base Layerの現在の情報を取得
             if (stateInfoChara.IsName("Base Layer.charaFrameIn"))
             {
                 animatorChara.SetBool("IsFrameIn", false);
@@ -91,7 +91,7 @@ public class CharaVoiceController : MonoBehaviour
                 };
             };
 
-            stateInfoBalloon = animatorBalloon.GetCurrentAnimatorStateInfo(0);	//Bace Layerの現在の情報を取得
+            stateInfoBalloon = animatorBalloon.GetCurrentAnimatorStateInfo(0);	//Base Layerの現在の情報を取得
             // Balloon states are looked up under "CharaLayer", not "Base Layer". These names must
             // match the balloon animator's layer name.
             if (stateInfoBalloon.IsName("CharaLayer.voiceFadeIn"))
@@ -122,7 +122,7 @@ public class CharaVoiceController : MonoBehaviour
 
 
         //チュートリアルのシナリオを動かす
-        ScenerioManager();
+        ScenarioManager();
 
 
 
@@ -152,7 +152,7 @@ public class CharaVoiceController : MonoBehaviour
     }
 
     //シナリオ動かす
-    private void ScenerioManager()
+    private void ScenarioManager()
     {
         //チュートリアルの流れ
         if (scenarioFlag)

@@ -38,7 +38,7 @@ public class DialogBoxOkController : MonoBehaviour
     {
         if (this.isWindowOpen && this.animator != null)
         {
-            // Bace Layerの現在の情報を取得
+            // Base Layerの現在の情報を取得
             this.stateInfo = this.animator.GetCurrentAnimatorStateInfo(0);
             // IsOpen and IsClose are one-shot triggers. Each is cleared once its state is entered
             // so it does not replay.

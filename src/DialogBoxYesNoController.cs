@@ -65,7 +65,7 @@ public class DialogBoxYesNoController : MonoBehaviour
     {
         if (this.isWindowOpen && this.animator != null)
         {
-            // Bace Layerの現在の情報を取得
+            // Base Layerの現在の情報を取得
             this.stateInfo = this.animator.GetCurrentAnimatorStateInfo(0);
             if (this.stateInfo.IsName("Base Layer.dialogOpen"))
             {

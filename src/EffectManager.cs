@@ -14,10 +14,10 @@ public class EffectManager : MonoBehaviour
     }
 
     // エフェクトの種類ID
-    private List<int> listResouceID = new List<int>();
+    private List<int> listResourceID = new List<int>();
 
     // エフェクトのプレハブ
-    private List<GameObject> listEffectResouce = new List<GameObject>();
+    private List<GameObject> listEffectResource = new List<GameObject>();
 
     void Start()
     {
@@ -32,20 +32,20 @@ public class EffectManager : MonoBehaviour
     // エフェクトを初期化
     public void Initialize()
     {
-        // int に EfectID つまり効果の種類が入る。
-        this.listResouceID.Clear();
+        // int に EffectID つまり効果の種類が入る。
+        this.listResourceID.Clear();
         // 3Dのエフェクトプレハブが入る
-        this.listEffectResouce.Clear();
+        this.listEffectResource.Clear();
     }
 
     // エフェクトを登録
-    public void AddList(int nEffectID, string strResoucePath)
+    public void AddList(int nEffectID, string strResourcePath)
     {
         // エフェクトの種類を入れる
-        this.listResouceID.Add(nEffectID);
+        this.listResourceID.Add(nEffectID);
 
         // 生成元のプレハブをストック
-        this.listEffectResouce.Add((GameObject)Resources.Load(strResoucePath));
+        this.listEffectResource.Add((GameObject)Resources.Load(strResourcePath));
 
     }
 
@@ -67,7 +67,7 @@ public class EffectManager : MonoBehaviour
     public void GenerateEffect(int nEffectID, Vector3 v3GenPosition, bool bLoopFlag, GameObject gobjParent = null)
     {
         // エフェクト生成
-        GameObject gobjEffect = Instantiate(this.listEffectResouce[nEffectID], v3GenPosition, Quaternion.identity);
+        GameObject gobjEffect = Instantiate(this.listEffectResource[nEffectID], v3GenPosition, Quaternion.identity);
         // パーティクル取得
         ParticleSystem particle = gobjEffect.GetComponent<ParticleSystem>();
 

@@ -26,7 +26,7 @@ public class EnemyCarController : MonoBehaviour {
     int nLanePathCount = 0;
 
 	// レーンドライブフラグ
-	bool bLanDrive = false;
+	bool bLaneDrive = false;
 	// リスト
 	List<string>	listLaneName = new List<string>();
 	// レーンドライブの時間
@@ -96,8 +96,8 @@ public class EnemyCarController : MonoBehaviour {
             if( targetMaterial != null )
             {
                 // Body だけ
-                string strMaerialName = targetMaterial.name;
-                int nLength = strMaerialName.IndexOf("enemy_body");
+                string strMaterialName = targetMaterial.name;
+                int nLength = strMaterialName.IndexOf("enemy_body");
                 if( nLength != -1 )
                 {
                     // _Color の値変更
@@ -133,7 +133,7 @@ public class EnemyCarController : MonoBehaviour {
 			return;
 		}
 
-		if( bLanDrive )
+		if( bLaneDrive )
 		{
 			if( gobjLaneDriveTarget != null)
 			{
@@ -302,7 +302,7 @@ public class EnemyCarController : MonoBehaviour {
 	void OnDestroy()
 	{
 		// レーンドライブ中なので止めておく
-		if(bLanDrive)
+		if(bLaneDrive)
 		{
 			iTween.Stop(gameObject);
 		}
@@ -314,9 +314,9 @@ public class EnemyCarController : MonoBehaviour {
 	}
 
 	// レーン名追加（ドライブは開始しない）
-	public void AddLaneDirvePathName(string strRaneName)
+	public void AddLaneDrivePathName(string strLaneName)
 	{
-		listLaneName.Add (strRaneName);
+		listLaneName.Add (strLaneName);
 	}
 
 	// ドライブ開始
@@ -329,16 +329,16 @@ public class EnemyCarController : MonoBehaviour {
 	}
 
 	// 一定パスにそって移動する
-	public void LaneDrive( string strRaneName, int nTime)
+	public void LaneDrive( string strLaneName, int nTime)
 	{
 		// Set before the path check, so an unknown path name still switches the car off
 		// self-driving and it then waits without a target.
-		bLanDrive = true;
+		bLaneDrive = true;
 
 		// Pathのデータを取得
-		var path = iTweenPath.GetPath(strRaneName);
+		var path = iTweenPath.GetPath(strLaneName);
 		if (path == null) {
-			Debug.Log ("指定のPathがありません。:" + strRaneName);
+			Debug.Log ("指定のPathがありません。:" + strLaneName);
 			return;
 		}
 
@@ -350,16 +350,16 @@ public class EnemyCarController : MonoBehaviour {
 			gobjLaneDriveTarget.transform.rotation = gameObject.transform.rotation;
 		}
 		iTween.MoveTo(gobjLaneDriveTarget, iTween.Hash(
-			"path", iTweenPath.GetPath(strRaneName), 
+			"path", iTweenPath.GetPath(strLaneName), 
 			"time", nTime, 
 			"easetype", iTween.EaseType.linear,
 			"oncomplete", "OnCompleteTween",
 			"oncompletetarget", this.gameObject,
-			"onupdate", "LanDirveUpdate",
+			"onupdate", "LaneDriveUpdate",
 			"orienttopath", true,
 			"lookTime", 1.0f));
 	}
-	public void LanDirveUpdate()
+	public void LaneDriveUpdate()
 	{
 	}
 

@@ -176,7 +176,7 @@ public class EnemyManager : MonoBehaviour
 					List<string> laneDriveStr = trTarget.gameObject.GetComponent<EnemySpawnPoint>().GetLaneDriveList();
 					float nAddTime = trTarget.gameObject.GetComponent<EnemySpawnPoint>().GetMoveTime();
 					foreach( string strPathName in laneDriveStr ) {
-						obj.GetComponent<EnemyCarController>().AddLaneDirvePathName( strPathName );
+						obj.GetComponent<EnemyCarController>().AddLaneDrivePathName( strPathName );
 					}
 					obj.GetComponent<EnemyCarController>().LaneDriveStart( (int)nAddTime );
 				} else {

@@ -43,7 +43,7 @@ public class GameManager : MonoBehaviour {
 
 
 	//! @brief 親フォルダのパスを返す
-	public string GetParrentPath( string pathStr )
+	public string GetParentPath( string pathStr )
 	{
 		string strResult = string.Empty;
 		char[] delimiter = new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
@@ -99,7 +99,7 @@ public class GameManager : MonoBehaviour {
 	{
 		//! セーブパスをデータフォルダの相対パス解決
 		pathCurrent = Application.dataPath;
-		pathParent = GetParrentPath( pathCurrent );
+		pathParent = GetParentPath( pathCurrent );
 
 		if( GetSavePath() ) {
 			// 変更アリ
@@ -261,7 +261,7 @@ public class GameManager : MonoBehaviour {
 		////////////////////////////
 		// BGM
 		cmpBgmManager.Initialize();
-		cmpBgmManager.SetLylicAndBgmData( "Csv/OpCrying", "Sound/BGM/OpCryingTrue" );
+		cmpBgmManager.SetLyricAndBgmData( "Csv/OpCrying", "Sound/BGM/OpCryingTrue" );
 		cmpBgmManager.SetVolume( nBgmVolume, nMasterVolume );//ボリューム制御要素追加
 		//
 		////////////////////////////

@@ -14,7 +14,7 @@ public class LoadingScene : MonoBehaviour
 
     OperationScreenController cmpStartButton;         //操作説明画面管理
     MovieStartButtonController cmpMovieButton;        //ムービー開始ボタン管理
-    private GameObject gobjLodingIcon;                  //ローディングアイコン
+    private GameObject gobjLoadingIcon;                  //ローディングアイコン
 
     // Use this for initialization
     void Start()
@@ -23,7 +23,7 @@ public class LoadingScene : MonoBehaviour
         gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();             //ゲーム管理
         cmpStartButton = GameObject.Find("OperationBase").gameObject.GetComponent<OperationScreenController>();
         cmpMovieButton = GameObject.Find("MovieStartButton").GetComponent<MovieStartButtonController>();
-        gobjLodingIcon = GameObject.Find("LoadingBase");            //ローディングアイコン
+        gobjLoadingIcon = GameObject.Find("LoadingBase");            //ローディングアイコン
         // Tutorial voice starts as soon as this screen opens.
         gameManager.GetVoiceManager().VoiceReq(VoiceManager.VOICEREQ.TUTORIAL);
     }

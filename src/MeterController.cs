@@ -4,12 +4,12 @@ public class MeterController : MonoBehaviour
 {
     public float maxSpeedAngle;
     private GameObject needle;
-    private RectTransform rectTranform;
+    private RectTransform rectTransform;
     // Use this for initialization
     void Start()
     {
         needle = GameObject.Find("MeterNeedle");
-        rectTranform = needle.GetComponent<RectTransform>();
+        rectTransform = needle.GetComponent<RectTransform>();
     }
 
     // Update is called once per frame
@@ -26,6 +26,6 @@ public class MeterController : MonoBehaviour
         // degrees about z. This sets the world rotation, so any parent rotation is overridden.
         float angle = (position * maxSpeedAngle) / 1f;
         Vector3 targetAngle = new Vector3(0, 0, angle);
-        rectTranform.rotation = Quaternion.Euler(targetAngle);
+        rectTransform.rotation = Quaternion.Euler(targetAngle);
     }
 }

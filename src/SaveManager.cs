@@ -61,7 +61,7 @@ public class SaveManager : MonoBehaviour
     /// has run.
     /// </summary>
     string strSavePath = "TimeData.sav";
-    string strPassward = "EncryptPass";
+    string strPassword = "EncryptPass";
     string strSalt    = "EncryptSalt";
 
     // Use this for initialization
@@ -295,7 +295,7 @@ public class SaveManager : MonoBehaviour
 
         byte[] salt = System.Text.Encoding.UTF8.GetBytes(strSalt);
         System.Security.Cryptography.Rfc2898DeriveBytes deriveBytes =
-            new System.Security.Cryptography.Rfc2898DeriveBytes(strPassward, salt);
+            new System.Security.Cryptography.Rfc2898DeriveBytes(strPassword, salt);
 
         deriveBytes.IterationCount = 1000;
         // The key is the first 16 derived bytes and the IV is the next 16. Swapping these two
@@ -326,7 +326,7 @@ public class SaveManager : MonoBehaviour
         rijndael.BlockSize = 128;
 
         byte[] salt = System.Text.Encoding.UTF8.GetBytes(strSalt);
-        var deriveBytes = new System.Security.Cryptography.Rfc2898DeriveBytes(strPassward, salt);
+        var deriveBytes = new System.Security.Cryptography.Rfc2898DeriveBytes(strPassword, salt);
 
         deriveBytes.IterationCount = 1000;
         rijndael.Key = deriveBytes.GetBytes(rijndael.KeySize / 8);
@@ -351,7 +351,7 @@ public class SaveManager : MonoBehaviour
     {
         // The parts are not zero-padded. A minute of 7 becomes "7", not "07", so these strings do
         // not sort as text in time order.
-        string strRetunDate = DAY_NOT_FOUND;
+        string strReturnDate = DAY_NOT_FOUND;
         System.DateTime dtNow = System.DateTime.Now;   // one instant for every part
         string nYear    = dtNow.Year.ToString();
         string nMonth   = dtNow.Month.ToString();
@@ -359,8 +359,8 @@ public class SaveManager : MonoBehaviour
         string nHour    = dtNow.Hour.ToString();
         string nMinitle = dtNow.Minute.ToString();
         string nSecond  = dtNow.Second.ToString();
-        strRetunDate = nYear + "/" + nMonth +"/" + nDay + " " + nHour + ":" + nMinitle + ":" + nSecond;
-        return strRetunDate;
+        strReturnDate = nYear + "/" + nMonth +"/" + nDay + " " + nHour + ":" + nMinitle + ":" + nSecond;
+        return strReturnDate;
     }
 
     /// <summary>

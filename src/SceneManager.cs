@@ -117,10 +117,10 @@ public class SceneManager : MonoBehaviour
     /// <summary>
     /// ステージ天候の情報セット
     /// </summary>
-    /// <param name="nWatherID">天候ID</param>
-    public void SetStageWeather(int nWatherID)
+    /// <param name="nWeatherID">天候ID</param>
+    public void SetStageWeather(int nWeatherID)
     {
-        nIngameStageWeather = nWatherID;
+        nIngameStageWeather = nWeatherID;
     }
 	
 	// Update is called once per frame
@@ -296,7 +296,7 @@ public class SceneManager : MonoBehaviour
     /// シーンロード中かどうか
     /// </summary>
     /// <returns></returns>
-    public bool IsSceneLoding()
+    public bool IsSceneLoading()
     {
         bool bReturn = false;
         if (bLoading)
@@ -308,7 +308,7 @@ public class SceneManager : MonoBehaviour
     /// ロードの経過状態を返す
     /// </summary>
     /// <returns></returns>
-    public float GetLodingProgress()
+    public float GetLoadingProgress()
     {
         if (async == null) { return 0.0f; }
         return async.progress;

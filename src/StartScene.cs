@@ -16,9 +16,9 @@ using WindowsInput;
         /// <summary>
         /// Seconds of Update2 after which the scene moves on without a click.
         /// </summary>
-        private float fSeneChangeWait = 5.0f;       //移動を得ようにするタイマー
+        private float fSceneChangeWait = 5.0f;       //移動を得ようにするタイマー
         private bool bSceneEnd;                     //シーン終了時はtrue
-        private GameObject gobjLodingIcon;          //ローディングアイコン
+        private GameObject gobjLoadingIcon;          //ローディングアイコン
         public GameObject fakeLoad1;        //疑似読み込みdisplay
         public GameObject fakeLoad2;        //疑似読み込みdisplay
         private SeManager seManager;
@@ -49,7 +49,7 @@ using WindowsInput;
             gobjTitleImageStart = GameObject.Find("TruckImageBg"); //ゲームタイトル
             gobjTitleImageEnd = GameObject.Find("GameTitle"); //ゲームタイトル
             gobjTitleImageEnd.SetActive(false);                 //非表示
-            gobjLodingIcon = GameObject.Find("LoadingBase"); //ローディングアイコン
+            gobjLoadingIcon = GameObject.Find("LoadingBase"); //ローディングアイコン
             seManager = GameObject.Find("GameManager").GetComponent<SeManager>();
         }
 
@@ -99,7 +99,7 @@ using WindowsInput;
         //UpdateでAudioSource.isPlayingを使えないので別メソッドにUpdate2を作成
         void Update2()
         {
-            fSeneChangeWait -= Time.deltaTime;
+            fSceneChangeWait -= Time.deltaTime;
 
             if (titleBGMDelay >= 0.0f)
             {
@@ -135,10 +135,10 @@ using WindowsInput;
                 }
             }
             //ボタン系の入力が無くても、画面につくと一定時間を経過した場合に描画をタイトルに変更してシーン遷移する
-            else if (fSeneChangeWait < 0.0f)
+            else if (fSceneChangeWait < 0.0f)
             {
                 // Clamped to zero so the countdown stops falling after it expires.
-                fSeneChangeWait = 0;
+                fSceneChangeWait = 0;
                 NextScene();
             }
 
@@ -154,13 +154,13 @@ using WindowsInput;
             if (bSceneEnd)
             {
                 // Once the scene is ending, the loading icon is played and shown on every frame.
-                LoadingWaitController cmpControl = gobjLodingIcon.GetComponent<LoadingWaitController>();
+                LoadingWaitController cmpControl = gobjLoadingIcon.GetComponent<LoadingWaitController>();
                 cmpControl.play();
-                gobjLodingIcon.SetActive(true);
+                gobjLoadingIcon.SetActive(true);
             }
             else
             {
-                gobjLodingIcon.SetActive(false);
+                gobjLoadingIcon.SetActive(false);
             }
 
             // Truck x goes from 200 to 0 as fMoveWait runs down, e.g. 0.5 gives x = 100.

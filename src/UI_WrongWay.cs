@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class UI_WrongWay : MonoBehaviour
 {
-    private Image imgWronWay;           // 画像をしまうImage
+    private Image imgWrongWay;           // 画像をしまうImage
     private bool bDisplayFlag;          // 表示状態を判定する
     private float fDisplayWait = 2f;    // 表示の時間
 
@@ -15,9 +15,9 @@ public class UI_WrongWay : MonoBehaviour
     void Start()
     {
         //イメージコンポーネントの取得
-        imgWronWay = this.gameObject.GetComponent<Image>();
+        imgWrongWay = this.gameObject.GetComponent<Image>();
         //イメージを無効にしておく(画像を非表示にする)
-        imgWronWay.enabled = false;
+        imgWrongWay.enabled = false;
         bDisplayFlag = false;
     }
 
@@ -29,7 +29,7 @@ public class UI_WrongWay : MonoBehaviour
             fDisplayWait -= Time.deltaTime;
             if(fDisplayWait < 0)
             {
-                imgWronWay.enabled = false;
+                imgWrongWay.enabled = false;
                 bDisplayFlag = false;
                 // Restored so the next warning gets its full 2 seconds.
                 fDisplayWait = 2f;
@@ -46,7 +46,7 @@ public class UI_WrongWay : MonoBehaviour
         if(!bDisplayFlag)
         {
             fDisplayWait = 2f;
-            imgWronWay.enabled = true;
+            imgWrongWay.enabled = true;
             bDisplayFlag = true;
         }
     }

@@ -66,6 +66,6 @@ public class RuleTests
     [Fact]
     public void ParentPathOfTheDataPathIsTheGamesFolder()
     {
-        Assert.Equal("C:/Game/", new GameManager().GetParrentPath("C:/Game/Game_Data"));
+        Assert.Equal("C:/Game/", new GameManager().GetParentPath("C:/Game/Game_Data"));
     }
 }

@@ -174,7 +174,7 @@ public class StartupTests
         Game.Manager.SceneChange(SceneName.LOADING);  // the scene shown
         Game.Run(0.2f);
         Assert.Equal(0f, Game.Get<Image>("FadeBlack").color.a);
-        Assert.False(Game.Manager.GetSceneManager().IsSceneLoding());
+        Assert.False(Game.Manager.GetSceneManager().IsSceneLoading());
     }
 
     [Fact]
