@@ -441,6 +441,6 @@ public class EnemyCarController : MonoBehaviour {
 	}
 
 	//衝突判定処理
-	void OnCollisionEixt(Collision collision) {
+	void OnCollisionExit(Collision collision) {
 	}
 }
