@@ -151,10 +151,10 @@ public class CarController : MonoBehaviour
 		uiTimeControl = gobjTimeCounter.GetComponent<DisplayTimeController>();
 
 		//SE再生
-		gameManager.GetSeManager().PlaySe(0);
-		gameManager.GetSeManager().PlaySe(1);
+		gameManager.GetSeManager().PlaySe(GameSetting.SeName.ENGINE_IDLING);
+		gameManager.GetSeManager().PlaySe(GameSetting.SeName.HANDLE_MOVING);
 		// Pitch 0 keeps the turning sound silent until steering raises it.
-		gameManager.GetSeManager().SetSePitch(1, 0f);//回転音停止
+		gameManager.GetSeManager().SetSePitch(GameSetting.SeName.HANDLE_MOVING, 0f);//回転音停止
 
         //BGM再生
         gameManager.GetBgmManager().PlayBgm();
@@ -993,9 +993,9 @@ public class CarController : MonoBehaviour
 			if (gobjExplosion != null) {
 				Instantiate (gobjExplosion, explosionPos, Quaternion.identity);
 				if (Random.Range (0, 2) == 0) {
-					gameManager.GetSeManager().PlaySe(6);
+					gameManager.GetSeManager().PlaySe(GameSetting.SeName.EXPLOSION_A);
 				} else {
-					gameManager.GetSeManager().PlaySe(7);
+					gameManager.GetSeManager().PlaySe(GameSetting.SeName.EXPLOSION_B);
 				}
 			}
 
@@ -1061,7 +1061,7 @@ public class CarController : MonoBehaviour
 		// Engine pitch is speed·2 + 1 with up to 0.4 random jitter. Speed 0 gives 1.0 to 1.4, and
 		// speed 1 gives 3.0 to 3.4.
 		float putPitch = ((fPitchValue+parIdlingPitchNoise) * 2) + 1;//ピッチ値へ反映
-		gameManager.GetSeManager().SetSePitch (0, putPitch);
+		gameManager.GetSeManager().SetSePitch (GameSetting.SeName.ENGINE_IDLING, putPitch);
 
 		if (fHandlePitchValue < 0) {
 			fHandlePitchValue *= -1;
@@ -1071,7 +1071,7 @@ public class CarController : MonoBehaviour
 		if (putHandlePitch < 0.5f) {
 			putHandlePitch = 0;
 		}
-		gameManager.GetSeManager().SetSePitch (1, putHandlePitch);
+		gameManager.GetSeManager().SetSePitch (GameSetting.SeName.HANDLE_MOVING, putHandlePitch);
 	}
 
 	//---------------------------------------------

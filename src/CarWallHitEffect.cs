@@ -62,7 +62,7 @@ public class CarWallHitEffect : MonoBehaviour
         {
             cmpCarController.Deceleration(0.5f, 0.0f);
             cmpCarController.ShakeCarCamera(0.2f, 1.0f);
-            cmpSeManager.PlaySe(2);
+            cmpSeManager.PlaySe(GameSetting.SeName.WALL_HIT);
             cmpEffectManager.GenerateEffectOneShot(1, transform.position);
         }
     }

@@ -46,7 +46,7 @@ public class Cushiondrum : MonoBehaviour
                     // the sound then plays once.
                     rb.AddExplosionForce(4000, point.point, 400);
 
-                    gameManager.GetSeManager().PlaySe(2);
+                    gameManager.GetSeManager().PlaySe(GameSetting.SeName.WALL_HIT);
                 }
             }
         }

@@ -63,7 +63,7 @@ public class DialogBoxOkController : MonoBehaviour
         // open resets it to false.
         this.isAnswer = true;
         //答えていたら閉じる
-        this.gameManager.GetSeManager().PlaySe(5);
+        this.gameManager.GetSeManager().PlaySe(GameSetting.SeName.DIALOG_BUTTON_PUSH);
         this.animator.SetBool("IsClose", true);
         this.cgDialogBox.alpha = 0f;
     }
@@ -73,7 +73,7 @@ public class DialogBoxOkController : MonoBehaviour
         this.strWindowMsg.text = msg;
         this.isWindowOpen = true;
         this.isAnswer = false;
-        this.gameManager.GetSeManager().PlaySe(4);
+        this.gameManager.GetSeManager().PlaySe(GameSetting.SeName.DIALOG_OPEN);
         this.animator.SetBool("IsOpen", true);
         this.cgDialogBox.alpha = 1f;
     }

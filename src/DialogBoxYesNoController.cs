@@ -86,7 +86,7 @@ public class DialogBoxYesNoController : MonoBehaviour
     {
         this.isAnswer = true;
         //答えていたら閉じる
-        this.gameManager.GetSeManager().PlaySe(5);
+        this.gameManager.GetSeManager().PlaySe(GameSetting.SeName.DIALOG_BUTTON_PUSH);
         this.animator.SetBool("IsClose", true);
         this.cgDialogBox.alpha = 1f;
     }
@@ -96,7 +96,7 @@ public class DialogBoxYesNoController : MonoBehaviour
         // false means both No and not yet answered. Check getWindowOpen to tell the two apart.
         this.isAnswer = false;
         //答えていたら閉じる
-        this.gameManager.GetSeManager().PlaySe(5);
+        this.gameManager.GetSeManager().PlaySe(GameSetting.SeName.DIALOG_BUTTON_PUSH);
         this.animator.SetBool("IsClose", true);
         this.cgDialogBox.alpha = 1f;
     }
@@ -127,7 +127,7 @@ public class DialogBoxYesNoController : MonoBehaviour
 
             this.isWindowOpen = true;
             this.isAnswer = false;
-            this.gameManager.GetSeManager().PlaySe(4);
+            this.gameManager.GetSeManager().PlaySe(GameSetting.SeName.DIALOG_OPEN);
             this.animator.SetBool("IsOpen", true);
             this.cgDialogBox.alpha = 1f;
         }

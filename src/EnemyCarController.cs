@@ -430,7 +430,7 @@ public class EnemyCarController : MonoBehaviour {
 						rb.AddExplosionForce(1000.0f * fPlayerSpeedRate, contact.point, 10.0f);
 
 						// SE
-						gameManager.GetSeManager().PlaySe(2);
+						gameManager.GetSeManager().PlaySe(GameSetting.SeName.WALL_HIT);
 
 						// 車を消してエネミーマネージャのカウンタを減らす
 						gameManager.GetEnemyManager().DestroyEnemyCar(this.gameObject, Random.Range(1.5f, 2.0f));

@@ -63,10 +63,10 @@ public class EnemyManager : MonoBehaviour
 					Instantiate( gobjExplosion, gobjReserve.transform.position, Quaternion.identity );
 					// The integer upper bound is exclusive, so SE 6 or 7 is picked with even odds.
 					if( Random.Range( 0, 2 ) == 0 ) {
-						gameManager.GetSeManager().PlaySe( 6 );
+						gameManager.GetSeManager().PlaySe( GameSetting.SeName.EXPLOSION_A );
 					}
 					else {
-						gameManager.GetSeManager().PlaySe( 7 );
+						gameManager.GetSeManager().PlaySe( GameSetting.SeName.EXPLOSION_B );
 					}
 					listEnemyCar.Remove( gobjReserve );
 					Destroy( gobjReserve );

@@ -216,15 +216,15 @@ public class GameManager : MonoBehaviour {
 		////////////////////////////
 		// SE
 		cmpSeManager.Initialize();
-		cmpSeManager.AddSeList( 0, "Sound/SE/dump-truck-idling1", true );	// エンジン音
-		cmpSeManager.AddSeList( 1, "Sound/SE/car-brake1", true );			// ブレーキ音
-		cmpSeManager.AddSeList( 2, "Sound/SE/kick", false );			// 警笛
-		cmpSeManager.AddSeList( 3, "Sound/SE/arrival02", false );			// ドッスン
-		cmpSeManager.AddSeList( 4, "Sound/SE/dialog_open", false );			// ダイアログ開く音
-		cmpSeManager.AddSeList( 5, "Sound/SE/button_push", false );			// 枠決め後開始ボタン
-		// EnemyManager picks between indices 6 and 7 for explosions.
-		cmpSeManager.AddSeList( 6, "Sound/SE/NearExplosionA", false );
-		cmpSeManager.AddSeList( 7, "Sound/SE/NearExplosionB", false );
+		cmpSeManager.AddSeList( GameSetting.SeName.ENGINE_IDLING, "Sound/SE/dump-truck-idling1", true );	// エンジン音
+		cmpSeManager.AddSeList( GameSetting.SeName.HANDLE_MOVING, "Sound/SE/car-brake1", true );			// ブレーキ音
+		cmpSeManager.AddSeList( GameSetting.SeName.WALL_HIT, "Sound/SE/kick", false );			// 警笛
+		cmpSeManager.AddSeList( GameSetting.SeName.ARRIVAL, "Sound/SE/arrival02", false );			// ドッスン
+		cmpSeManager.AddSeList( GameSetting.SeName.DIALOG_OPEN, "Sound/SE/dialog_open", false );			// ダイアログ開く音
+		cmpSeManager.AddSeList( GameSetting.SeName.DIALOG_BUTTON_PUSH, "Sound/SE/button_push", false );			// 枠決め後開始ボタン
+		// EnemyManager picks between EXPLOSION_A and EXPLOSION_B for explosions.
+		cmpSeManager.AddSeList( GameSetting.SeName.EXPLOSION_A, "Sound/SE/NearExplosionA", false );
+		cmpSeManager.AddSeList( GameSetting.SeName.EXPLOSION_B, "Sound/SE/NearExplosionB", false );
 		cmpSeManager.SetVolume( nSeVolume, nMasterVolume );					// Seボリューム調整 0〜100
 		//
 		////////////////////////////
@@ -270,8 +270,8 @@ public class GameManager : MonoBehaviour {
 		cmpEffectManager.AddList( 0, "Effect/BrakeSmoke" );			// ブレーキエフェクト
 		cmpEffectManager.AddList( 1, "Effect/WallHit" );	// 当たったとき
 		cmpEffectManager.AddList( 2, "Effect/WallSpark" );	// 当たったとき
-		cmpEffectManager.AddList( 3, "Effect/ETF_Explosion" );		// 撃たれたときの爆発
-		cmpEffectManager.AddList( 4, "Effect/CrushSmoke" );
+		cmpEffectManager.AddList( EffectManager.CRUSH_EFFECT_TYPE.BOMS_00, "Effect/ETF_Explosion" );		// 撃たれたときの爆発
+		cmpEffectManager.AddList( EffectManager.CRUSH_EFFECT_TYPE.CRUSH_00, "Effect/CrushSmoke" );
 		//
 		////////////////////////////
 		// セーブファイルのロード

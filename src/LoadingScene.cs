@@ -53,10 +53,10 @@ public class LoadingScene : MonoBehaviour
     {
         if (bSceneEnd == false)
         {
-            gameManager.GetSeManager().PlaySe(3);
+            gameManager.GetSeManager().PlaySe(GameSetting.SeName.ARRIVAL);
             bSceneEnd = true;
             //ゲーム画面呼び出し
-            gameManager.SceneChange(2);
+            gameManager.SceneChange(GameSetting.SceneName.INGAME);
         }
     }
     //ボタン
@@ -64,10 +64,10 @@ public class LoadingScene : MonoBehaviour
     {
         if (bSceneEnd == false)
         {
-            gameManager.GetSeManager().PlaySe(3);
+            gameManager.GetSeManager().PlaySe(GameSetting.SeName.ARRIVAL);
             bSceneEnd = true;
             //ムービー画面呼び出し
-            gameManager.SceneChange(5);
+            gameManager.SceneChange(GameSetting.SceneName.PLAYMOVIE);
         }
     }
     //ボタン
@@ -76,7 +76,7 @@ public class LoadingScene : MonoBehaviour
         if (bSceneEnd == false)
         {
             bSceneEnd = true;
-            gameManager.SceneChange(6);
+            gameManager.SceneChange(GameSetting.SceneName.EDIT);
         }
     }
     //ボタン
@@ -85,7 +85,7 @@ public class LoadingScene : MonoBehaviour
         if (bSceneEnd == false)
         {
             bSceneEnd = true;
-            gameManager.SceneChange(7);
+            gameManager.SceneChange(GameSetting.SceneName.EDIT_ADD);
         }
     }
 }

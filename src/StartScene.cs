@@ -186,10 +186,10 @@ using WindowsInput;
         {
             if (bSceneEnd == false)
             {
-                gameManager.GetSeManager().PlaySe(3);
+                gameManager.GetSeManager().PlaySe(GameSetting.SeName.ARRIVAL);
                 bSceneEnd = true;
                 //ローディング画面呼び出し
-                gameManager.SceneChange(1);
+                gameManager.SceneChange(GameSetting.SceneName.LOADING);
             }
         }
     }
