@@ -3,16 +3,16 @@ using UnityEngine;
 public class Cameramove : MonoBehaviour {
 
 	// UnityEngine *****************************************************
-	private GameObject gobjPlayerCar;
+	private GameObject gobjCameraTransform;
 	private bool bActive = true; // ループ再生の場合はUpdateをfalseにする必要があるので
 
 
 	// Use this for initialization
 	void Start () {
-        gobjPlayerCar = GameObject.Find("CameraTransform").gameObject;
+        gobjCameraTransform = GameObject.Find("CameraTransform").gameObject;
 
-		transform.position = new Vector3(gobjPlayerCar.transform.position.x,gobjPlayerCar.transform.position.y,gobjPlayerCar.transform.position.z);
-		transform.rotation = Quaternion.Euler(gobjPlayerCar.transform.eulerAngles.x,gobjPlayerCar.transform.eulerAngles.y,gobjPlayerCar.transform.eulerAngles.z);
+		transform.position = new Vector3(gobjCameraTransform.transform.position.x,gobjCameraTransform.transform.position.y,gobjCameraTransform.transform.position.z);
+		transform.rotation = Quaternion.Euler(gobjCameraTransform.transform.eulerAngles.x,gobjCameraTransform.transform.eulerAngles.y,gobjCameraTransform.transform.eulerAngles.z);
 	}
 	
 	// Update is called once per frame
@@ -24,10 +24,10 @@ public class Cameramove : MonoBehaviour {
 		if ( bActive == true ) {
 			// Only the height is smoothed; at 60 fps t is about 0.083, and Lerp clamps t to 1 when
 			// a frame takes over 0.2 s.
-			Vector3 pos = Vector3.Lerp(transform.position, gobjPlayerCar.transform.position, 5.0f * Time.deltaTime);
+			Vector3 pos = Vector3.Lerp(transform.position, gobjCameraTransform.transform.position, 5.0f * Time.deltaTime);
 			// X and Z follow the anchor exactly so the car never leaves the view horizontally.
-			transform.position = new Vector3(gobjPlayerCar.transform.position.x,pos.y,gobjPlayerCar.transform.position.z);
-			transform.rotation = Quaternion.Lerp(transform.rotation,gobjPlayerCar.transform.rotation,5.0f * Time.deltaTime);
+			transform.position = new Vector3(gobjCameraTransform.transform.position.x,pos.y,gobjCameraTransform.transform.position.z);
+			transform.rotation = Quaternion.Lerp(transform.rotation,gobjCameraTransform.transform.rotation,5.0f * Time.deltaTime);
 		}
 	}
 

@@ -648,19 +648,19 @@ public class CarController : MonoBehaviour
 			//直進状態に戻す
 
 			//車体のロテーションのY（ロール回転）を取り出す。
-            float nYRotationValue = 0f;
-            nYRotationValue = gobjCarBody.transform.localEulerAngles.y;
+            float fYRotationValue = 0f;
+            fYRotationValue = gobjCarBody.transform.localEulerAngles.y;
 
 			//車体回転デフォルト位置以内は
-			if (nYRotationValue > 180f)
+			if (fYRotationValue > 180f)
 			{
-				float nHandleRoundRestore = Mathf.Clamp (nYRotationValue - 180f, 0f, fHandleMove) * fTimeScale;//ハンドル戻し
-				gobjCarBody.transform.Rotate (0, -nHandleRoundRestore, 0);
+				float fHandleRoundRestore = Mathf.Clamp (fYRotationValue - 180f, 0f, fHandleMove) * fTimeScale;//ハンドル戻し
+				gobjCarBody.transform.Rotate (0, -fHandleRoundRestore, 0);
             }
-			else if(nYRotationValue <180f)
+			else if(fYRotationValue <180f)
 			{
-				float nHandleRoundRestore = Mathf.Clamp (180f - nYRotationValue, 0f, fHandleMove) * fTimeScale;//ハンドル戻し
-				gobjCarBody.transform.Rotate (0, nHandleRoundRestore, 0);
+				float fHandleRoundRestore = Mathf.Clamp (180f - fYRotationValue, 0f, fHandleMove) * fTimeScale;//ハンドル戻し
+				gobjCarBody.transform.Rotate (0, fHandleRoundRestore, 0);
             }
 
 
@@ -730,11 +730,11 @@ public class CarController : MonoBehaviour
 		}
 
 		//X軸滑り防止機能追加
-		float nXRotationValue = 0f;
+		float fXRotationValue = 0f;
 		// Any roll beyond 0.6 is cancelled in one step to stop sideways sliding.
-		nXRotationValue=transform.localEulerAngles.z;
-		if(Mathf.Abs(nXRotationValue)>0.6f){
-			transform.Rotate(0,0,-nXRotationValue*1.0f);
+		fXRotationValue=transform.localEulerAngles.z;
+		if(Mathf.Abs(fXRotationValue)>0.6f){
+			transform.Rotate(0,0,-fXRotationValue*1.0f);
 		}
 	}
 

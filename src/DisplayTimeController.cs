@@ -111,38 +111,38 @@ public class DisplayTimeController : MonoBehaviour
         string[] strMFN = strTime.Split('.');
 
         //秒を分に変換
-        int i;
-        // On a failed parse, i is 0, so the display shows zero minutes and seconds.
-        if (int.TryParse(strMFN[0], out i))
+        int nSecond;
+        // On a failed parse, nSecond is 0, so the display shows zero minutes and seconds.
+        if (int.TryParse(strMFN[0], out nSecond))
         {
         };
-        // For example, i = 75 gives m = 1 and i = 15.
-        int m = i / 60;
-        i %= 60;
+        // For example, nSecond = 75 gives nMinute = 1 and nSecond = 15.
+        int nMinute = nSecond / 60;
+        nSecond %= 60;
 
         //分の10、1の位を取得
-        if (m >= 10)
+        if (nMinute >= 10)
         {
-            nowTime.minutesTens = m / 10;
-            nowTime.minutesOnes = m % 10;
+            nowTime.minutesTens = nMinute / 10;
+            nowTime.minutesOnes = nMinute % 10;
         }
         else
         {
             nowTime.minutesTens = 0;
-            nowTime.minutesOnes = m;
+            nowTime.minutesOnes = nMinute;
         };
 
 
         //秒の10、１の位を取得
-        if (i >= 10)
+        if (nSecond >= 10)
         {
-            nowTime.secondsTens = i / 10;
-            nowTime.secondsOnes = i % 10;
+            nowTime.secondsTens = nSecond / 10;
+            nowTime.secondsOnes = nSecond % 10;
         }
         else
         {
             nowTime.secondsTens = 0;
-            nowTime.secondsOnes = i;
+            nowTime.secondsOnes = nSecond;
         };
 
 
@@ -154,22 +154,22 @@ public class DisplayTimeController : MonoBehaviour
         };
 
         //ミリ秒の10、１の位を取得
-        int j;
+        int nMillisec;
         // Only the first two fractional digits are used, truncated rather than rounded. A single
         // digit was padded, so "5" becomes "500", 50 here, and 75.5 shows 01:15.50.
-        if (int.TryParse((strMFN[1].Substring(0, 2)), out j))
+        if (int.TryParse((strMFN[1].Substring(0, 2)), out nMillisec))
         {
         };
 
-        if (j >= 10)
+        if (nMillisec >= 10)
         {
-            nowTime.millisecTens = j / 10;
-            nowTime.millisecOnes = j % 10;
+            nowTime.millisecTens = nMillisec / 10;
+            nowTime.millisecOnes = nMillisec % 10;
         }
         else
         {
             nowTime.millisecTens = 0;
-            nowTime.millisecOnes = j;
+            nowTime.millisecOnes = nMillisec;
         };
 
         //スプライトの切り替え

@@ -174,11 +174,11 @@ public class EnemyManager : MonoBehaviour
 					GameObject obj = (GameObject)Instantiate( Resources.Load( "Prefab/EnemyCar_NoCollision" ), trTarget.position, trTarget.rotation );
 					listEnemyCar.Add( obj );
 					List<string> laneDriveStr = trTarget.gameObject.GetComponent<EnemySpawnPoint>().GetLaneDriveList();
-					float nAddTime = trTarget.gameObject.GetComponent<EnemySpawnPoint>().GetMoveTime();
+					float fAddTime = trTarget.gameObject.GetComponent<EnemySpawnPoint>().GetMoveTime();
 					foreach( string strPathName in laneDriveStr ) {
 						obj.GetComponent<EnemyCarController>().AddLaneDrivePathName( strPathName );
 					}
-					obj.GetComponent<EnemyCarController>().LaneDriveStart( (int)nAddTime );
+					obj.GetComponent<EnemyCarController>().LaneDriveStart( (int)fAddTime );
 				} else {
 					GameObject obj = (GameObject)Instantiate( Resources.Load( "Prefab/EnemyCar" ), trTarget.position, trTarget.rotation );
 					listEnemyCar.Add( obj );

@@ -32,10 +32,10 @@ public class MapController : MonoBehaviour
             // The map scrolls by the player's z change since the last move, one UI unit per world
             // unit. beforePlayerPosition starts at zero, so the first move shifts the map by the
             // player's full z.
-            float deleteDistance = playerPosition.z - beforePlayerPosition.z;
+            float deltaDistance = playerPosition.z - beforePlayerPosition.z;
 
             //　ページ全体を移動させる
-            mapRectTransform.position = mapRectTransform.position - new Vector3(0f, deleteDistance, 0f);
+            mapRectTransform.position = mapRectTransform.position - new Vector3(0f, deltaDistance, 0f);
 
 
             beforePlayerPosition = playerPosition;

@@ -56,7 +56,7 @@ void Start ()
         csvDatas = CsvReader.ReadFile("Csv/ranking_star");
 
         int cnt = 0;
-        bool idFinish = false;
+        bool bFinish = false;
 
         //ランキングリストを走査する
         foreach (var rankTime in rankingList)
@@ -88,10 +88,10 @@ void Start ()
                 }
 
                 //今回の記録ランクインの場合
-                if (idFinish == false && rankTime == gameManager.GetResultTime() )
+                if (bFinish == false && rankTime == gameManager.GetResultTime() )
                 {
                     //記録のタイマーを緑色に変える
-                    idFinish = true;
+                    bFinish = true;
                     // Only the first entry equal to this race's time is highlighted, so tied times
                     // do not all turn green.
                     GameObject.Find("TimerBaseR" + i).GetComponent<DisplayTimeController>().setColor(Color.green);

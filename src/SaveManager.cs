@@ -353,13 +353,13 @@ public class SaveManager : MonoBehaviour
         // not sort as text in time order.
         string strReturnDate = DAY_NOT_FOUND;
         System.DateTime dtNow = System.DateTime.Now;   // one instant for every part
-        string nYear    = dtNow.Year.ToString();
-        string nMonth   = dtNow.Month.ToString();
-        string nDay     = dtNow.Day.ToString();
-        string nHour    = dtNow.Hour.ToString();
-        string nMinitle = dtNow.Minute.ToString();
-        string nSecond  = dtNow.Second.ToString();
-        strReturnDate = nYear + "/" + nMonth +"/" + nDay + " " + nHour + ":" + nMinitle + ":" + nSecond;
+        string strYear   = dtNow.Year.ToString();
+        string strMonth  = dtNow.Month.ToString();
+        string strDay    = dtNow.Day.ToString();
+        string strHour   = dtNow.Hour.ToString();
+        string strMinute = dtNow.Minute.ToString();
+        string strSecond = dtNow.Second.ToString();
+        strReturnDate = strYear + "/" + strMonth +"/" + strDay + " " + strHour + ":" + strMinute + ":" + strSecond;
         return strReturnDate;
     }
 

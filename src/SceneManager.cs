@@ -83,7 +83,7 @@ public class SceneManager : MonoBehaviour
     /// <summary>
     /// シーンの名前を保持
     /// </summary>
-    private List<string> strSceneName = new List<string>();
+    private List<string> listSceneName = new List<string>();
 
     /// <summary>
     /// 空シーン用のスカイボックス
@@ -92,7 +92,7 @@ public class SceneManager : MonoBehaviour
 
     private void Awake()
     {
-        strSceneName.Clear();
+        listSceneName.Clear();
     }
 
     // Use this for initialization
@@ -197,7 +197,7 @@ public class SceneManager : MonoBehaviour
     public void Initialize()
     {
         bLoading = false;
-        strSceneName.Clear();
+        listSceneName.Clear();
         nNowSceneID = 0;
     }
 
@@ -207,7 +207,7 @@ public class SceneManager : MonoBehaviour
     /// <param name="strName"></param>
     public void AddSceneList(string strName)
     {
-        strSceneName.Add(strName);
+        listSceneName.Add(strName);
     }
 
     /// <summary>
@@ -215,7 +215,7 @@ public class SceneManager : MonoBehaviour
     /// </summary>
     public void ClearSceneList()
     {
-        strSceneName.Clear();
+        listSceneName.Clear();
     }
 
     /// <summary>
@@ -240,7 +240,7 @@ public class SceneManager : MonoBehaviour
     {
         if (nNowSceneID == nSceneID) { return; }
         if (bLoading) { return; }
-        string strNextSceneName = strSceneName[nSceneID];
+        string strNextSceneName = listSceneName[nSceneID];
         // The ID indexes the name list filled by AddSceneList, so it must be below the list count.
         async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(strNextSceneName);
         async.allowSceneActivation = false;

@@ -16,7 +16,7 @@ public class WebRequestManager : MonoBehaviour
 
 	private string strResponseText = string.Empty;	// レスポンステキスト
 
-	private byte[] strResponseBinary;	// レスポンスバイナリ
+	private byte[] byResponseBinary;	// レスポンスバイナリ
 
 	// MonoBehaviour **************************************************************
 	
@@ -88,7 +88,7 @@ public class WebRequestManager : MonoBehaviour
     /// </summary>
     public byte[] GetResponseBinary()
     {
-        return strResponseBinary;
+        return byResponseBinary;
     }
 
     // private **********************************************************************
@@ -126,7 +126,7 @@ public class WebRequestManager : MonoBehaviour
 			if ( request.responseCode == 200 )
 			{
 				strResponseText = request.downloadHandler.text;
-                strResponseBinary = request.downloadHandler.data;
+                byResponseBinary = request.downloadHandler.data;
                 Debug.Log("WebRequestManager:Response" + strResponseText );
 			}
         }

@@ -28,17 +28,17 @@ namespace SimpleRayCaster
         /// <summary>
         /// 指定方向に伸ばしたレイが、指定距離になにかに当たったかをチェック
         /// </summary>
-        /// <param name="v3raypoint">レイの発射地点</param>
-        /// <param name="trRayVector">レイの伸ばすベクトル</param>
+        /// <param name="v3RayPoint">レイの発射地点</param>
+        /// <param name="v3RayVector">レイの伸ばすベクトル</param>
         /// <param name="fDistance">レイキャストの距離</param>
         /// <returns>レイキャストしたらtrue</returns>
-        public static bool CheckRayCastHit(Vector3 v3raypoint, Vector3 trRayVector, float fDistance)
+        public static bool CheckRayCastHit(Vector3 v3RayPoint, Vector3 v3RayVector, float fDistance)
         {
             //戻り値
             bool bResult = false;
 
             //レイを飛ばす
-            if (CheckRayCast(v3raypoint, trRayVector, fDistance).collider == null)
+            if (CheckRayCast(v3RayPoint, v3RayVector, fDistance).collider == null)
             {
                 //なにもぶつからなかった
                 bResult = false;
@@ -49,25 +49,25 @@ namespace SimpleRayCaster
                 bResult = true;
             }
 
-            // True when Physics.Raycast reports any collider within fDistance from v3raypoint
-            // along trRayVector.
+            // True when Physics.Raycast reports any collider within fDistance from v3RayPoint
+            // along v3RayVector.
             return bResult;
         }
 
         /// <summary>
         /// 指定方向に伸ばしたレイが、指定距離になにかに当たったかをチェックし、そこまでの距離を返す
         /// </summary>
-        /// <param name="v3raypoint">レイの発射地点</param>
-        /// <param name="trRayVector">レイの伸ばすベクトル</param>
+        /// <param name="v3RayPoint">レイの発射地点</param>
+        /// <param name="v3RayVector">レイの伸ばすベクトル</param>
         /// <param name="fDistance">レイキャストの距離</param>
         /// <returns>当たった地点までの距離</returns>
-        public static float CheckRayCastDistance(Vector3 v3raypoint, Vector3 trRayVector, float fDistance)
+        public static float CheckRayCastDistance(Vector3 v3RayPoint, Vector3 v3RayVector, float fDistance)
         {
             //戻り値
             float fResult = 99999.0f;
 
             //レイを飛ばす
-            if (CheckRayCast(v3raypoint, trRayVector, fDistance).collider == null)
+            if (CheckRayCast(v3RayPoint, v3RayVector, fDistance).collider == null)
             {
                 //なにもぶつからなかった
                 fResult = 99999.0f;
@@ -75,7 +75,7 @@ namespace SimpleRayCaster
             else
             {
                 //なにかにぶつかった
-                fResult = CheckRayCast(v3raypoint, trRayVector, fDistance).distance;
+                fResult = CheckRayCast(v3RayPoint, v3RayVector, fDistance).distance;
             }
 
             // 99999 stands for no hit within fDistance, so it is always larger than any distance a
@@ -87,14 +87,14 @@ namespace SimpleRayCaster
         /// 指定方向に伸ばしたレイが、指定距離になにかに当たったかをチェックし
         /// そこのタグ名を返す
         /// </summary>
-        /// <param name="v3raypoint">レイの発射地点</param>
-        /// <param name="trRayVector">レイの伸ばすベクトル</param>
+        /// <param name="v3RayPoint">レイの発射地点</param>
+        /// <param name="v3RayVector">レイの伸ばすベクトル</param>
         /// <param name="fDistance">レイキャストの距離</param>
         /// <returns>レイキャストした場所のタグ名</returns>
-        public static string CheckRayCastColliderTag(Vector3 v3raypoint, Vector3 trRayVector, float fDistance)
+        public static string CheckRayCastColliderTag(Vector3 v3RayPoint, Vector3 v3RayVector, float fDistance)
         {
             //レイを飛ばす
-            if (CheckRayCast(v3raypoint, trRayVector, fDistance).collider == null)
+            if (CheckRayCast(v3RayPoint, v3RayVector, fDistance).collider == null)
             {
                 //なにもぶつからなかった
                 return "NONE";
@@ -102,24 +102,24 @@ namespace SimpleRayCaster
             else
             {
                 //なにかにぶつかった
-                return CheckRayCast(v3raypoint, trRayVector, fDistance).collider.tag;
+                return CheckRayCast(v3RayPoint, v3RayVector, fDistance).collider.tag;
             }
         }
 
         /// <summary>
         /// 指定方向に伸ばしたレイをそのままリターンする
         /// </summary>
-        /// <param name="v3raypoint">レイの発射地点</param>
-        /// <param name="trRayVector">レイの伸ばすベクトル</param>
+        /// <param name="v3RayPoint">レイの発射地点</param>
+        /// <param name="v3RayVector">レイの伸ばすベクトル</param>
         /// <param name="fDistance">レイキャストの距離</param>
         /// <returns>レイキャスト結果</returns>
-        public static RaycastHit CheckRayCast(Vector3 v3raypoint, Vector3 trRayVector, float fDistance)
+        public static RaycastHit CheckRayCast(Vector3 v3RayPoint, Vector3 v3RayVector, float fDistance)
         {
             //戻り値
             RaycastHit hit;
 
             //ベクトル方向にレイを飛ばす
-            if (Physics.Raycast(v3raypoint, trRayVector, out hit, fDistance))
+            if (Physics.Raycast(v3RayPoint, v3RayVector, out hit, fDistance))
             {
             }
 
