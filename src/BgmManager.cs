@@ -119,9 +119,8 @@ public class BgmManager : MonoBehaviour
     // CSVファイルから歌詞データを読み込む
     public void SetLyricAndBgmData(string file_path, string bgm_path)
     {
-        List<string[]> listLyric = new List<string[]>();
         // CSV 読み込み
-        listLyric = CsvFileReader.CsvReader.ReadFile(file_path);
+        List<string[]> listLyric = CsvFileReader.CsvReader.ReadFile(file_path);
         // 音楽パス
         this.strBgmPath = bgm_path;
 

@@ -96,16 +96,16 @@ public class CarController : MonoBehaviour
 		gobjCarBody = this.gameObject.transform.Find("CarBody").gameObject;
 		gobjTruck = GameObject.Find ("car_head").gameObject;
 		gobjContainer = gobjCarBody.transform.Find("CarContainer").gameObject;
-		gobjSpeedMeter = GameObject.Find ("MeterBase") as GameObject;
-		gobjTimeCounter = GameObject.Find ("TimerBase") as GameObject;
-		gobjTimeCounterBg = GameObject.Find ("TruckTimerBase") as GameObject;
-		gobjWheelLeft = GameObject.Find("tire_FL") as GameObject;
-		gobjWheelRight= GameObject.Find("tire_FR") as GameObject;
+		gobjSpeedMeter = GameObject.Find ("MeterBase");
+		gobjTimeCounter = GameObject.Find ("TimerBase");
+		gobjTimeCounterBg = GameObject.Find ("TruckTimerBase");
+		gobjWheelLeft = GameObject.Find("tire_FL");
+		gobjWheelRight= GameObject.Find("tire_FR");
 		
 		//カメラコンポーネント取得
-		gobjCameraRoot = GameObject.Find ("CameraRoot") as GameObject;
-		gobjMainCamera = GameObject.Find ("Main Camera") as GameObject;
-		gobjBackCamera = GameObject.Find ("Back Camera") as GameObject;
+		gobjCameraRoot = GameObject.Find ("CameraRoot");
+		gobjMainCamera = GameObject.Find ("Main Camera");
+		gobjBackCamera = GameObject.Find ("Back Camera");
 		cmpMainCamera = gobjMainCamera.GetComponent<Camera> ();
 		cmpBackCamera = gobjBackCamera.GetComponent<Camera>();
 
@@ -897,7 +897,7 @@ public class CarController : MonoBehaviour
 		if (gobjTrail == null) {
 			// ブレーキマーク作る
 			Vector3 trail_pos = new Vector3 (gobjTarget.transform.position.x, gobjTarget.transform.position.y - 0.25f, gobjTarget.transform.position.z);//タイヤブレーキの位置
-			trailBuf =(GameObject) Instantiate(gobjTrailTireResource, trail_pos, Quaternion.identity);
+			trailBuf = Instantiate(gobjTrailTireResource, trail_pos, Quaternion.identity);
 			trailBuf.transform.parent = gobjTarget.transform;
 			
 			return trailBuf;
@@ -944,13 +944,9 @@ public class CarController : MonoBehaviour
 	//---------------------------------------------
 	void ChangeEmissionColor(float fColorValue)
 	{
-		float colArg = fColorValue;
-
-		int nMaterialIndex = 0;
 		foreach (Material mat in listMaterial) {
-			Color newCol = new Color(colArg, colArg, colArg);
+			Color newCol = new Color(fColorValue, fColorValue, fColorValue);
 			mat.SetColor("_EmissionColor",newCol);
-			nMaterialIndex++;
 		}
 	}
 
@@ -988,7 +984,7 @@ public class CarController : MonoBehaviour
 			}
 			// Explosions spawn 2 to 30 units ahead, 0 to 3 units up and 0.3 to 10 units to a
 			// random side, so none land on the truck itself.
-			explosionPos = this.transform.position + this.transform.up * Random.Range (0f, 3f) + this.transform.forward * Random.Range (2f, 30f) + this.transform.right * (float)(xEx) * Random.Range (0.3f, 10f);
+			explosionPos = this.transform.position + this.transform.up * Random.Range (0f, 3f) + this.transform.forward * Random.Range (2f, 30f) + this.transform.right * xEx * Random.Range (0.3f, 10f);
 
 			if (gobjExplosion != null) {
 				Instantiate (gobjExplosion, explosionPos, Quaternion.identity);
@@ -1026,7 +1022,6 @@ public class CarController : MonoBehaviour
 
 			float colArg = 1f;
 
-			int nMaterialIndex = 0;
 			foreach (Material mat in listMaterial) {
 
 				// ランダムに明るさを変える
@@ -1041,7 +1036,6 @@ public class CarController : MonoBehaviour
 
 				Color newCol = new Color(colArg, colArg, colArg);
 				mat.SetColor("_EmissionColor",newCol);
-				nMaterialIndex++;
 			}
 		}
 	}

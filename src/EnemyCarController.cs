@@ -238,7 +238,6 @@ public class EnemyCarController : MonoBehaviour {
 
         // 地面から空中に出ていきなり落ちないようにする対策
 		RaycastHit hit;
-		Transform tf = GameObject.Find ("RayPointMR").transform;
 
 		bool bRayHit = false;
         // フラグで初期化
@@ -253,7 +252,7 @@ public class EnemyCarController : MonoBehaviour {
 
 				// 空中なので正面向く処理も追加
 				// 着地しにくい場合は数値を高くする
-				transform.transform.Rotate( 0.5f, 0.0f, 0.0f);
+				transform.Rotate( 0.5f, 0.0f, 0.0f);
 			}
 		}
 		if (bRayHit) {

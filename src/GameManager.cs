@@ -232,21 +232,20 @@ public class GameManager : MonoBehaviour {
 		////////////////////////////
 		// 音声ファイルの登録
 		cmpVoiceManager.Initialize();
-		VoiceManager voiceManager = transform.GetComponent<VoiceManager>();
-		if( voiceManager )
+		if( cmpVoiceManager )
 		{
 			int nIndex = 0;
 			// Voice clips share one flat index range, and offset is the first index of each entry.
 			// Entries of 3 and 2 clips get offsets 0 and 3 and use indices 0 to 4.
-			for( int i = 0 ; i < voiceManager.voiceList.Length ; i++ )
+			for( int i = 0 ; i < cmpVoiceManager.voiceList.Length ; i++ )
 			{
 				// 各VOICEREQのオフセットを登録
-				voiceManager.voiceList[ i ].offset = nIndex;
+				cmpVoiceManager.voiceList[ i ].offset = nIndex;
 				
 				// オフセットごとにさらに配列になる音声ファイルを登録する
-				for( int j = 0 ; j < voiceManager.voiceList[ i ].voice.Length ; j++ )
+				for( int j = 0 ; j < cmpVoiceManager.voiceList[ i ].voice.Length ; j++ )
 				{	
-					cmpVoiceManager.AddSeList( nIndex, voiceManager.voiceList[ i ].voice[ j ], false );
+					cmpVoiceManager.AddSeList( nIndex, cmpVoiceManager.voiceList[ i ].voice[ j ], false );
 					nIndex++;
 				}
 			}

@@ -24,7 +24,7 @@ public class MeterController : MonoBehaviour
     {
         // The angle is linear in position. For example, 0.5 with maxSpeedAngle 240 gives 120
         // degrees about z. This sets the world rotation, so any parent rotation is overridden.
-        float angle = (position * maxSpeedAngle) / 1f;
+        float angle = position * maxSpeedAngle;
         Vector3 targetAngle = new Vector3(0, 0, angle);
         rectTransform.rotation = Quaternion.Euler(targetAngle);
     }

@@ -24,7 +24,6 @@ public class MovieScene : MonoBehaviour
         cmpSkip = GameObject.Find("MovieSkipButton").gameObject.GetComponent<MovieSkipButtonController>();
 
         //サウンド取得
-        float bgmVol = gameManager.GetBgmVolume() / 100.0f;                 //バックグラウンド音量
         // Movie audio follows master volume alone, e.g. master 80 gives volume 0.8.
         float masterVol = gameManager.GetMasterVolume() / 100.0f;           //マスター音量
         asAudio.volume = masterVol;
