@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 6: the race (Scene/Ingame_Race04), a straight course along +z with the goal at z=660.
+// The race (Scene/Ingame_Race04), a straight course along +z with the goal at z=660.
 public class RaceTests
 {
     const string Voice0 = "S002_SYS_0001", Voice1 = "S002_SYS_0002";

@@ -5,7 +5,7 @@ using CsvFileReader;
 using UnityEngine;
 using Xunit;
 
-// Issue 2 and the ranking store: save file, ranking order, CSV reading, the save folder's parent path.
+// The ranking store: save file, ranking order, CSV reading, the save folder's parent path.
 public class RuleTests
 {
     static readonly float[] Times = { 50, 30, 40, 10, 20, 60, 70, 90, 80, 100, 5 };

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
 
-// Jobs 4, 5, 7, 9 and 10: the title, the operation screen, the result, the quit dialog and the movie.
+// The title, the operation screen, the result, the quit dialog and the movie.
 public class ScreenTests
 {
     const string Race = "Scene/Ingame_Race04";

@@ -15,7 +15,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1, 2, 3 and 11-14: launch options, save location, launch check, scene change, web request, OK dialog,
+// Launch options, save location, launch check, scene change, web request, OK dialog,
 // test environment.
 public class StartupTests
 {
@@ -37,7 +37,7 @@ public class StartupTests
         Game.Run(1 / 60f);
     }
 
-    // ---- Job 1: launch options ----
+    // ---- launch options ----
     [Theory]
     [InlineData("resolution_width 1280 resolution_height 720 mstvol 50 bgmvol 80 sevol 40 vovol 60", 1280, 720, 0.3f, 0.2f, 0.4f)]
     [InlineData("", 960, 540, 1f, 0.2f, 0.6f)]  // defaults: master 100, BGM 60, SE 20, voice 100
@@ -74,7 +74,7 @@ public class StartupTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // ---- Job 2: save location ----
+    // ---- save location ----
     [Theory]
     [InlineData("1", true)]
     [InlineData("0", false)]
@@ -113,7 +113,7 @@ public class StartupTests
         Assert.Equal(aJunk, File.ReadAllBytes(strFile));
     }
 
-    // ---- Job 3: launch check ----
+    // ---- launch check ----
     [Theory]
     [InlineData(new string[0], true)]
     [InlineData(new[] { "/args" }, false)]
@@ -139,7 +139,7 @@ public class StartupTests
         Assert.EndsWith("quit", (await output).TrimEnd());
     }
 
-    // ---- Job 11: scene change ----
+    // ---- scene change ----
     [Fact]
     public void SceneChangeFadesOutHoldsBlackAboutASecondLoadsAndFadesIn()
     {
@@ -189,7 +189,7 @@ public class StartupTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // ---- Job 12: web request ----
+    // ---- web request ----
     static int nServed;
 
     // A local server: /ok answers 200 "hello", anything else 404 "nope".
@@ -272,7 +272,7 @@ public class StartupTests
         Assert.False(web.IsResponsed());
     }
 
-    // ---- Job 13: OK dialog ----
+    // ---- OK dialog ----
     [Fact]
     public void OkDialogShowsTheMessageAnswersTrueAndClosesAfterItsAnimation()
     {
@@ -301,7 +301,7 @@ public class StartupTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // ---- Job 14: test environment ----
+    // ---- test environment ----
     [Fact]
     public void CheckModelTurnsItsModelsAndDrivesTheCarWithTheArrows()
     {
