@@ -10,11 +10,11 @@ public class LoadingScene : MonoBehaviour
     /// </summary>
     private bool bSceneEnd;                             //シーン終了時はtrue
 
-    [SerializeField] public float fWaitLimit = 5.0f;  //タイトルの待機時間
+    [SerializeField] public float fWaitLimit = 5.0f;    //タイトルの待機時間
 
     OperationScreenController cmpStartButton;         //操作説明画面管理
     MovieStartButtonController cmpMovieButton;        //ムービー開始ボタン管理
-    private GameObject gobjLoadingIcon;                  //ローディングアイコン
+    private GameObject gobjLoadingIcon;                 //ローディングアイコン
 
     // Use this for initialization
     void Start()

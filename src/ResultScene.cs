@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 public class ResultScene : MonoBehaviour
 {
     private GameManager gameManager;            //ゲームマネージャ
-    [SerializeField] public float fWaitLimit = 5.0f;          //経過時間
+    [SerializeField] public float fWaitLimit = 5.0f;            //経過時間
 
     private float fWaitTime = 0.0f;                     //経過時間
     private bool bRankingDisplay = false;               //ランキング画面に値が設定されたならtrue

@@ -16,9 +16,9 @@ using WindowsInput;
         /// <summary>
         /// Seconds of Update2 after which the scene moves on without a click.
         /// </summary>
-        private float fSceneChangeWait = 5.0f;       //移動を得ようにするタイマー
+        private float fSceneChangeWait = 5.0f;      //移動を得ようにするタイマー
         private bool bSceneEnd;                     //シーン終了時はtrue
-        private GameObject gobjLoadingIcon;          //ローディングアイコン
+        private GameObject gobjLoadingIcon;         //ローディングアイコン
         public GameObject fakeLoad1;        //疑似読み込みdisplay
         public GameObject fakeLoad2;        //疑似読み込みdisplay
         private SeManager seManager;

@@ -31,7 +31,7 @@ namespace GameSetting
     // SeManager.cs
     // m_SEList[]　エンジン回転、ハンドル操作、上記を再生する場合のリスト番号
     // m_RenSEList[]　上記以外の再生リスト
-    public const int ENGINE_IDLING = 0;            // エンジン回転
+    public const int ENGINE_IDLING = 0;             // エンジン回転
     public const int HANDLE_MOVING = 1;             // ハンドル操作
     public const int WALL_HIT = 2;                  // 壁ヒット音
     public const int ARRIVAL = 3;                   // 到着音
@@ -48,7 +48,7 @@ namespace GameSetting
     // 追加したらGameManagerでLoad
 
     // SE
-    public const string RESOURCE_ENGINE_IDLING = "Sound/SE/dump-truck-idling1";            // エンジン回転
+    public const string RESOURCE_ENGINE_IDLING = "Sound/SE/dump-truck-idling1";             // エンジン回転
     public const string RESOURCE_HANDLE_MOVING = "Sound/SE/car-brake1";                     // ハンドル操作
     public const string RESOURCE_WALL_HIT = "Sound/SE/kick";                                // 壁ヒット音
     public const string RESOURCE_ARRIVAL = "Sound/SE/arrival02";                            // 到着音
